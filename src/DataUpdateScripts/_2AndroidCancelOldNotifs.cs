@@ -1,0 +1,45 @@
+using UnityEngine;
+
+namespace DeadShell.DataUpdateScripts
+{
+    public class _2AndroidCancelOldNotifs : IDataUpdateScript
+    {
+        public int DataVersion
+        {
+            get { return 2; }
+        }
+
+        public int Priority
+        {
+            get { return 0; }
+        }
+
+        public void Run()
+        {
+            // Stored value is the next id to hand out, so subtracting 1 gives the last one used; a
+            // missing key yields 0 and nothing is cancelled.
+            int lastNotificationId = PlayerPrefs.GetInt("NotificationManager.lastNotificationId", 1) - 1;
+
+            // Cancels at most the six most recent ids, e.g. last id 10 cancels 5 through 10.
+            int startJ = lastNotificationId - 5;
+            for (int j = startJ; j <= lastNotificationId; j++)
+            {
+                if (j < 1)
+                {
+                    // Stops at the first id below 1, so a start below 1 means no ids in the range
+                    // are cancelled at all.
+                    break;
+                }
+                AndroidLocalNotification.CancelNotification(j);
+            }
+
+            PlayerPrefs.DeleteKey("NotificationManager.lastNotificationId");
+            PlayerPrefs.DeleteKey("NotificationManager.LaunchReminder1Day");
+            PlayerPrefs.DeleteKey("NotificationManager.LaunchReminder3Day");
+            PlayerPrefs.DeleteKey("NotificationManager.LaunchReminder7Day");
+            PlayerPrefs.DeleteKey("NotificationManager.LaunchReminder14Day");
+            PlayerPrefs.DeleteKey("NotificationManager.ExplorationEnded");
+            PlayerPrefs.DeleteKey("NotificationManager.EnergyRestored");
+        }
+    }
+}
