@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DigitalRuby.PyroParticles;
 using DG.Tweening;
 
 namespace DeadShell

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using DigitalRuby.PyroParticles;
 
 namespace DeadShell
 {

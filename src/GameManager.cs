@@ -1,5 +1,6 @@
 namespace DeadShell
 {
+    using AdService;
     using DeadShell.Analytics;
     using HeroCraftSDK.API;
     using System;
@@ -65,6 +66,8 @@ namespace DeadShell
         void Awake()
         {
             screenManager.OnScreenDeactivated += OnScreenDeactivated;
+            RewardedVideo.Started += OnRewardedVideoStart;
+            RewardedVideo.Ended += OnRewardedVideoEnded;
 
             PlayerPrefs.SetString("Game.version", BuildConfiguration.CurrentVersion);
 
@@ -95,6 +98,8 @@ namespace DeadShell
         private void OnDestroy()
         {
             screenManager.OnScreenDeactivated -= OnScreenDeactivated;
+            RewardedVideo.Started -= OnRewardedVideoStart;
+            RewardedVideo.Ended -= OnRewardedVideoEnded;
         }
 
         public void InitializeCallBack(Boolean initResult)
@@ -117,6 +122,9 @@ namespace DeadShell
             {
                 menuManager.OpenMenu<DailyRewardMenu>();
             }
+
+            if (!PlayerProfile.GameWasRated && PlayerProfile.LaunchCount > 1)
+                menuManager.OpenMenu<RateGameMenu>();
         }
 
         public void StartFirstRaid()

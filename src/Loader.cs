@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
+using Perks = GameplaySimulation.SimpleMercs.Perks;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

@@ -45,7 +45,7 @@ namespace DeadShell
             menuManager.CloseMenu<LoadingMapMenu>();
             // The map event menu opens only after this menu has closed, so it is not covered by
             // the loading overlay.
-            if (raidData.CurrentMapEvent != MapEvent.EventType.NoEvent)
+            if (raidData.CurrentMapEvent != MapEvent.None)
             {
                 MapEventMenu mapEventMenu = menuManager.OpenMenu<MapEventMenu>() as MapEventMenu;
                 mapEventMenu.SetEvent(raidData.CurrentMapEvent);                

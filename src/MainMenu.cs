@@ -1,5 +1,4 @@
 using DG.Tweening;
-using DSPublicShared;
 using HeroCraftSDK.API;
 using UnityEngine;
 using UnityEngine.UI;

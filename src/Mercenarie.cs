@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Perks = GameplaySimulation.SimpleMercs.Perks;
 
 namespace DeadShell
 {

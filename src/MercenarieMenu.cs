@@ -1,4 +1,4 @@
-using DSPublicShared;
+using Perks = GameplaySimulation.SimpleMercs.Perks;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Space.Scripts.DStrategy.Source;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,3 +1,4 @@
+using AdService;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -19,6 +20,8 @@ namespace DeadShell
         [SerializeField]
         private GameObject freeEnergyGroup;
 
+        private VideoAds videoAds;
+
         private void Start()
         {
             backButton.onClick.AddListener(OnBackButtonClicked);
@@ -29,6 +32,7 @@ namespace DeadShell
             // Subscribed here and removed in OnDestroy, so a purchase that completes after the
             // menu is destroyed no longer reaches it.
             ShopHandler.Instance.OnProductPurchased += OnProductPurchased;
+            RewardedVideo.Ended += OnRewardedVideoEnded;
 
             InitFreeEnergyGroup();
         }
@@ -36,6 +40,7 @@ namespace DeadShell
         private void OnDestroy()
         {
             ShopHandler.Instance.OnProductPurchased -= OnProductPurchased;
+            RewardedVideo.Ended -= OnRewardedVideoEnded;
         }
 
         private void Update()
@@ -50,6 +55,8 @@ namespace DeadShell
 
         private void InitFreeEnergyGroup()
         {
+            videoAds = new VideoAds(VideoAdType.FreeEnergy, "VideoAds.FreeEnergy.last", "VideoAds.FreeEnergy.count", 3);
+            freeEnergyGroup.SetActive(videoAds.FreeVideoAvailable());
         }
 
         private void OnBackButtonClicked()
@@ -59,6 +66,7 @@ namespace DeadShell
 
         private void OnFreeEnergyButtonClicked()
         {
+            RewardedVideo.Show();
         }
 
         private void OnBuyEnergyButtonClicked()
@@ -82,6 +90,11 @@ namespace DeadShell
 
         private void OnRewardedVideoEnded(bool isSuccess)
         {
+            if (!isSuccess)
+                return;
+            videoAds.Purchase();
+            Singleton<EnergyManager>.Instance.IncreaseEnergy();
+            menuManager.CloseMenu<NoEnergyMenu>();
         }       
     }
 }

@@ -23,8 +23,8 @@ namespace DeadShell
             // Загружаем локализованный заголовок для локальных оповещений.
             title = Singleton<LocalizationManager>.Instance.Get("notification.title");
 
-            // The Android provider is always used, whatever the platform.
-            notificationProvider = new AndroidNotificationProvider();
+            // The Android provider is used on Android, the dummy on every other platform.
+            notificationProvider = Application.platform == RuntimePlatform.Android ? new AndroidNotificationProvider() : new DummyNotificationProvider();
         }
 
         // Проверяет, включены ли оповещения в настройках игры.

@@ -1,4 +1,5 @@
 using System.Collections;
+using AdService;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
@@ -31,6 +32,7 @@ namespace DeadShell
         private Tweener shineTweener;
         public  event System.Action<bool> OnRestoredLife = delegate {};
         private bool startAds;
+        private VideoAds videoAds;
 
         private void Start()
         {
@@ -39,12 +41,15 @@ namespace DeadShell
             title.sprite = titleSpHolder.GetSprite("label_continue_" + Singleton<LocalizationManager>.Instance.CurrentLang.ToString().ToLower());
             noButton.onClick.AddListener(OnNoButtonClicked);
             videoAdsButton.onClick.AddListener(OnVideoAdsButtonClicked);
+            videoAds = new VideoAds(VideoAdType.SecondLife, "VideoAds.SecondLife.last", "VideoAds.SecondLife.count", 3);
+            RewardedVideo.Ended += OnRewardedVideoEnded;
             SoundManager.Instance.GameOver();
             StartCoroutine(ProcessTimer());
         }
 
         private void OnDestroy()
         {
+            RewardedVideo.Ended -= OnRewardedVideoEnded;
         }
 
         private void Update()
@@ -93,6 +98,10 @@ namespace DeadShell
 
         private void OnRewardedVideoEnded(bool isSuccess)
         {
+            if (isSuccess)
+                videoAds.Purchase();
+            menuManager.CloseMenu<SecondLifeMenu>();
+            OnRestoredLife(isSuccess);
         }
 
         private void OnNoButtonClicked()
@@ -104,6 +113,10 @@ namespace DeadShell
 
         private void OnVideoAdsButtonClicked()
         {
+            if (!videoAds.FreeVideoAvailable())
+                return;
+            startAds = true;
+            RewardedVideo.Show();
         }
     }
 }

@@ -26,9 +26,9 @@ namespace DeadShell.DataUpdateScripts
             {
                 if (j < 1)
                 {
-                    // Stops at the first id below 1, so a start below 1 means no ids in the range
-                    // are cancelled at all.
-                    break;
+                    // Ids below 1 were never handed out, so they are skipped and the rest of the
+                    // range is still cancelled.
+                    continue;
                 }
                 AndroidLocalNotification.CancelNotification(j);
             }

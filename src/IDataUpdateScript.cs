@@ -1,0 +1,11 @@
+namespace DeadShell
+{
+    public interface IDataUpdateScript
+    {
+        int DataVersion { get; }
+
+        int Priority { get; }
+
+        void Run();
+    }
+}

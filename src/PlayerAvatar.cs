@@ -1,0 +1,52 @@
+using System;
+using UnityEngine;
+
+namespace DeadShell
+{
+    /// <summary>
+    /// The hero in a raid: the weapon in hand and health between 0 and the mercenary's Health.
+    /// </summary>
+    public class PlayerAvatar
+    {
+        /// <summary>
+        /// Raised with the current and the maximum health after every change.
+        /// </summary>
+        public event Action<int, int> OnHealthChanged = delegate { };
+
+        private readonly Mercenarie merc;
+        private readonly RaidData raidData;
+
+        public PlayerAvatar(int id, Mercenarie nMerc, RaidData data)
+        {
+            Id = id;
+            merc = nMerc;
+            raidData = data;
+            CurrentHealth = merc.Health;
+        }
+
+        public int Id { get; private set; }
+        public Weapon CurrentWeapon { get; private set; }
+        public int CurrentHealth { get; private set; }
+        public int MaxHealth { get { return merc.Health; } }
+
+        /// <summary>
+        /// index is an index into RaidData.CurrentWeapons.
+        /// </summary>
+        public void ChangeWeapon(int index)
+        {
+            CurrentWeapon = raidData.CurrentWeapons[index];
+        }
+
+        public void DecreaseHealth(int value)
+        {
+            CurrentHealth = Mathf.Max(0, CurrentHealth - value);
+            OnHealthChanged(CurrentHealth, MaxHealth);
+        }
+
+        public void IncreaseHealth(int value)
+        {
+            CurrentHealth = Mathf.Min(MaxHealth, CurrentHealth + value);
+            OnHealthChanged(CurrentHealth, MaxHealth);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace DeadShell
+{
+    /// <summary>
+    /// One lazily created instance per type, made through the public parameterless constructor.
+    /// </summary>
+    public class Singleton<T> where T : class, new()
+    {
+        private static T instance;
+
+        public static T Instance
+        {
+            get
+            {
+                if (instance == null)
+                    instance = new T();
+                return instance;
+            }
+        }
+    }
+}

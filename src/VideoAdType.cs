@@ -1,0 +1,8 @@
+namespace DeadShell
+{
+    public enum VideoAdType
+    {
+        SecondLife,
+        FreeEnergy
+    }
+}

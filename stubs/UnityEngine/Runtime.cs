@@ -1,0 +1,281 @@
+// Stand-in for the Unity engine (not rebuilt): Time, Application, Screen, Debug, PlayerPrefs, Resources, JsonUtility, scenes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using EngineStandIn;
+
+namespace UnityEngine
+{
+    /// <summary>Follows the stand-in's frame loop, which runs at the real clock's pace.</summary>
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedTime => time;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; private set; }
+        public static float realtimeSinceStartup => Engine.RealTime;
+        public static float timeSinceLevelLoad => time;
+
+        internal static void Advance(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+        }
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17,
+        TizenPlayer = 23
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
+        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
+        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
+        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
+    }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static bool isMobilePlatform => false;
+        public static bool isEditor => false;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static string streamingAssetsPath => AppContext.BaseDirectory + "StreamingAssets";
+        public static string persistentDataPath => Directory.GetCurrentDirectory();
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string version => "1.0";
+        public static string identifier => "com.herocraft.deadshell";
+        public static int targetFrameRate { get; set; } = -1;
+
+        /// <summary>NotReachable when the env var NO_INTERNET=1 is set.</summary>
+        public static NetworkReachability internetReachability =>
+            Environment.GetEnvironmentVariable("NO_INTERNET") == "1" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("Application.OpenURL: " + url);
+        }
+
+        /// <summary>Ends the run: the start stops after the current command.</summary>
+        public static void Quit()
+        {
+            Console.WriteLine("Application.Quit");
+            Host.QuitRequested = true;
+        }
+    }
+
+    public enum ScreenOrientation
+    {
+        Portrait = 1,
+        PortraitUpsideDown = 2,
+        LandscapeLeft = 3,
+        LandscapeRight = 4,
+        AutoRotation = 5
+    }
+
+    public static class Screen
+    {
+        public static int width => 1080;
+        public static int height => 1920;
+        public static float dpi => 420f;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+    }
+
+    /// <summary>Writes to stdout, one line per call.</summary>
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine(message);
+        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
+        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
+        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+        public static void LogError(object message) => Console.WriteLine("Error: " + message);
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+        public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
+
+        public static void Assert(bool condition)
+        {
+            if (!condition) Console.WriteLine("Assertion failed");
+        }
+
+        public static void Assert(bool condition, object message)
+        {
+            if (!condition) Console.WriteLine("Assertion failed: " + message);
+        }
+    }
+
+    /// <summary>
+    /// Kept in one JSON file: the env var PLAYERPREFS_FILE, else playerprefs.json in the current directory.
+    /// Loaded at first use; written by Save and when the run ends.
+    /// </summary>
+    public static class PlayerPrefs
+    {
+        private sealed class Store
+        {
+            public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
+            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
+            public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
+        }
+
+        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions
+        {
+            WriteIndented = true,
+            NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals
+        };
+
+        private static Store store;
+
+        private static string FilePath => Environment.GetEnvironmentVariable("PLAYERPREFS_FILE") is string p && p != "" ? p : "playerprefs.json";
+
+        private static Store Data
+        {
+            get
+            {
+                if (store == null)
+                {
+                    store = File.Exists(FilePath) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(FilePath), Options) : new Store();
+                }
+                return store;
+            }
+        }
+
+        public static void Save()
+        {
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(Data, Options));
+        }
+
+        public static bool HasKey(string key) => Data.Ints.ContainsKey(key) || Data.Floats.ContainsKey(key) || Data.Strings.ContainsKey(key);
+
+        public static void DeleteKey(string key)
+        {
+            Data.Ints.Remove(key);
+            Data.Floats.Remove(key);
+            Data.Strings.Remove(key);
+        }
+
+        public static void DeleteAll()
+        {
+            store = new Store();
+        }
+
+        public static int GetInt(string key) => GetInt(key, 0);
+        public static int GetInt(string key, int defaultValue) => Data.Ints.TryGetValue(key, out int v) ? v : defaultValue;
+        public static float GetFloat(string key) => GetFloat(key, 0f);
+        public static float GetFloat(string key, float defaultValue) => Data.Floats.TryGetValue(key, out float v) ? v : defaultValue;
+        public static string GetString(string key) => GetString(key, "");
+        public static string GetString(string key, string defaultValue) => Data.Strings.TryGetValue(key, out string v) ? v : defaultValue;
+
+        public static void SetInt(string key, int value)
+        {
+            DeleteKey(key);
+            Data.Ints[key] = value;
+        }
+
+        public static void SetFloat(string key, float value)
+        {
+            DeleteKey(key);
+            Data.Floats[key] = value;
+        }
+
+        public static void SetString(string key, string value)
+        {
+            DeleteKey(key);
+            Data.Strings[key] = value;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
+    }
+
+    /// <summary>Text assets from Resources/ beside the running assembly; sprites are blank ones named after the path.</summary>
+    public static class Resources
+    {
+        private static readonly string[] TextExtensions = { ".txt", ".csv", ".json", ".xml", ".bytes" };
+
+        public static Object Load(string path)
+        {
+            foreach (string ext in TextExtensions)
+            {
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
+                if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
+            }
+            return null;
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            if (typeof(T) == typeof(Sprite)) return (T)(Object)new Sprite { name = path };
+            return Load(path) as T;
+        }
+    }
+
+    /// <summary>Hands on to System.Text.Json with public fields included.</summary>
+    public static class JsonUtility
+    {
+        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true };
+
+        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), Options);
+        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, Options);
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; private set; }
+        public float progress { get; private set; }
+        public bool allowSceneActivation { get; set; } = true;
+        public override bool keepWaiting => !isDone;
+
+        internal void Complete()
+        {
+            progress = 1f;
+            isDone = true;
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+    }
+
+    /// <summary>A load replaces the scene with the one registered under the name (Host.RegisterScene) at the next frame.</summary>
+    public static class SceneManager
+    {
+        public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.RequestScene(sceneName);
+
+        public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
+
+        public static Scene GetActiveScene() => new Scene { name = Engine.currentScene };
+    }
+}
