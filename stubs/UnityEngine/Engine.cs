@@ -26,7 +26,6 @@ namespace EngineStandIn
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly List<AsyncOperation> pendingOperations = new List<AsyncOperation>();
         private static string pendingScene;
-        internal static string currentScene = "";
 
         /// <summary>While a scene is being built, no life-cycle message is sent.</summary>
         internal static bool building;
@@ -392,14 +391,6 @@ namespace EngineStandIn
             }
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.owner == owner && c.routine == routine) StopCoroutine(c);
-            }
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in coroutines.ToArray())
@@ -473,7 +464,6 @@ namespace EngineStandIn
             {
                 if (!persistent.Contains(root)) DestroyGameObject(root);
             }
-            currentScene = name;
             Build(scenes[name]);
             foreach (AsyncOperation op in pendingOperations)
             {
@@ -612,7 +602,6 @@ namespace EngineStandIn
         {
             GameObject copy = new GameObject(source.name);
             copy.activeSelfFlag = source.activeSelfFlag;
-            copy.tag = source.tag;
             map[source] = copy;
             map[source.transform] = copy.transform;
             foreach (Component c in source.components)

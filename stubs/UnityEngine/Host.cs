@@ -85,7 +85,7 @@ namespace EngineStandIn
             return found;
         }
 
-        internal static GameObject FindOrNull(string path)
+        private static GameObject FindOrNull(string path)
         {
             string[] wanted = path.Split('/');
             List<string> names = new List<string>();
@@ -162,9 +162,7 @@ namespace EngineStandIn
                     if (Blocked(go)) return;
                     if (first)
                     {
-                        data.dragging = true;
                         dragTarget = ExecuteEvents.GetEventHandler<IDragHandler>(go);
-                        data.pointerDrag = dragTarget;
                         ExecuteEvents.ExecuteHierarchy<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
                     }
                     ExecuteEvents.Execute<IDragHandler>(dragTarget, h => h.OnDrag(data));
@@ -173,8 +171,7 @@ namespace EngineStandIn
             }
             Input.pointerEvents.Add(() =>
             {
-                if (dragTarget != null) ExecuteEvents.Execute<IEndDragHandler>(ExecuteEvents.GetEventHandler<IEndDragHandler>(dragTarget), h => h.OnEndDrag(data));
-                data.dragging = false;
+                if (dragTarget != null) ExecuteEvents.ExecuteHierarchy<IEndDragHandler>(dragTarget, h => h.OnEndDrag(data));
             });
             Release(go, data, false);
         }
@@ -183,7 +180,7 @@ namespace EngineStandIn
         {
             Vector2 position = go.transform.position;
             RaycastResult hit = new RaycastResult { gameObject = go };
-            PointerEventData data = new PointerEventData { position = position, pressPosition = position, clickCount = 1, pointerCurrentRaycast = hit, pointerPressRaycast = hit };
+            PointerEventData data = new PointerEventData { position = position, pressPosition = position, pointerCurrentRaycast = hit };
             Input.mouseHeld = true;
             Input.mouseDown = true;
             Input.mousePosition = position;
@@ -191,7 +188,7 @@ namespace EngineStandIn
             Input.pointerEvents.Add(() =>
             {
                 if (Blocked(go)) return;
-                data.pointerPress = ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+                ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             });
             Frame();
             return data;
@@ -214,7 +211,7 @@ namespace EngineStandIn
         private static void SetTouch(Vector2 position, Vector2 delta, TouchPhase phase)
         {
             Input.touchList.Clear();
-            Input.touchList.Add(new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, tapCount = 1, pressure = 1f, maximumPossiblePressure = 1f });
+            Input.touchList.Add(new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, pressure = 1f, maximumPossiblePressure = 1f });
         }
 
         /// <summary>A CanvasGroup up the chain with blocksRaycasts off lets the pointer pass through.</summary>
@@ -222,10 +219,9 @@ namespace EngineStandIn
         {
             for (Transform t = go.transform; t != null; t = t.parent)
             {
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+                foreach (CanvasGroup g in t.gameObject.GetComponents<CanvasGroup>())
                 {
                     if (g.enabled && !g.blocksRaycasts) return true;
-                    if (g.enabled && g.ignoreParentGroups) return false;
                 }
             }
             return false;
@@ -252,13 +248,6 @@ namespace EngineStandIn
         public static void Resume()
         {
             Engine.SendToAll("OnApplicationPause", false);
-        }
-
-        /// <summary>OnApplicationQuit to every live MonoBehaviour, then PlayerPrefs saved, as Unity does on quit.</summary>
-        public static void End()
-        {
-            Engine.SendToAll("OnApplicationQuit");
-            PlayerPrefs.Save();
         }
 
         /// <summary>

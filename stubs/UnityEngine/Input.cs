@@ -37,7 +37,6 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
         public float pressure { get; set; }
         public float maximumPossiblePressure { get; set; }
     }
@@ -106,8 +105,6 @@ namespace UnityEngine
             float halfHeight = Math.Abs(rect.sizeDelta.y * scale.y) / 2;
             return Math.Abs(screenPoint.x - center.x) <= halfWidth && Math.Abs(screenPoint.y - center.y) <= halfHeight;
         }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) => RectangleContainsScreenPoint(rect, screenPoint, null);
     }
 }
 
@@ -145,33 +142,13 @@ namespace UnityEngine.EventSystems
         void OnEndDrag(PointerEventData eventData);
     }
 
-    public class BaseEventData
+    public class PointerEventData
     {
-        public bool used { get; private set; }
-        public void Use() => used = true;
-    }
-
-    public class PointerEventData : BaseEventData
-    {
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public InputButton button { get; set; }
-        public int clickCount { get; set; }
-        public bool dragging { get; set; }
-        public GameObject pointerPress { get; set; }
-        public GameObject pointerDrag { get; set; }
         /// <summary>The object under the pointer (the one the host command names).</summary>
         public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
     }
 
     public struct RaycastResult

@@ -20,33 +20,17 @@ namespace UnityEngine
             }
         }
 
-        public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
-        public float aspect => (float)Screen.width / Screen.height;
-        public Color backgroundColor { get; set; }
-
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
     }
 
     /// <summary>No sound; only the length, so playback can be timed.</summary>
     public sealed class AudioClip : Object
     {
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int frequency { get; private set; }
-        public int channels { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip
-            {
-                name = name,
-                samples = lengthSamples,
-                channels = channels,
-                frequency = frequency,
-                length = frequency > 0 ? (float)lengthSamples / frequency : 0f
-            };
+            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
         }
     }
 
@@ -55,24 +39,21 @@ namespace UnityEngine
     {
         private float startTime;
         private bool playing;
-        private float pausedAt = -1f;
         private float oneShotEnd;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
 
-        private float Elapsed => (pausedAt >= 0 ? pausedAt : Time.unscaledTime) - startTime;
+        private float Elapsed => Time.unscaledTime - startTime;
 
         public bool isPlaying
         {
             get
             {
                 if (Time.unscaledTime < oneShotEnd) return true;
-                if (!playing || pausedAt >= 0 || clip == null) return false;
+                if (!playing || clip == null) return false;
                 return loop || Elapsed < clip.length;
             }
         }
@@ -90,27 +71,13 @@ namespace UnityEngine
         public void Play()
         {
             playing = true;
-            pausedAt = -1f;
             startTime = Time.unscaledTime;
         }
 
         public void Stop()
         {
             playing = false;
-            pausedAt = -1f;
             oneShotEnd = 0f;
-        }
-
-        public void Pause()
-        {
-            if (playing && pausedAt < 0) pausedAt = Time.unscaledTime;
-        }
-
-        public void UnPause()
-        {
-            if (pausedAt < 0) return;
-            startTime += Time.unscaledTime - pausedAt;
-            pausedAt = -1f;
         }
 
         public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
@@ -124,24 +91,11 @@ namespace UnityEngine
     /// <summary>No particles: only whether it plays.</summary>
     public sealed class ParticleSystem : Component
     {
-        private bool playing;
-        private bool paused;
+        public bool isPlaying { get; private set; }
 
-        public bool isPlaying => playing && !paused;
-        public bool isPaused => paused;
-        public bool isStopped => !playing;
-        public bool isEmitting => playing && !paused;
-        public int particleCount => 0;
-
-        public void Play() => Play(true);
-        public void Play(bool withChildren) { playing = true; paused = false; }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { playing = false; paused = false; }
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren) { paused = true; }
-        public void Clear() => Clear(true);
-        public void Clear(bool withChildren) { }
-        public void Emit(int count) { }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+        public void Clear() { }
     }
 
     public enum FilterMode
@@ -157,14 +111,6 @@ namespace UnityEngine
         Clamp,
         Mirror,
         MirrorOnce
-    }
-
-    public enum TextureFormat
-    {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5
     }
 
     public class Texture : Object
@@ -185,8 +131,6 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-
         public bool LoadImage(byte[] data)
         {
             // PNG: 8-byte signature, then the IHDR chunk (length, "IHDR", width, height big-endian).
@@ -197,8 +141,6 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         public void Compress(bool highQuality) { }
     }
 
@@ -208,31 +150,25 @@ namespace UnityEngine
 
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+            return new Sprite { texture = texture, rect = rect, name = texture.name };
         }
     }
 
     /// <summary>No web access: done at once, with an error.</summary>
-    public sealed class WWW : CustomYieldInstruction, IDisposable
+    public sealed class WWW : CustomYieldInstruction
     {
-        public WWW(string url) { this.url = url; }
+        public WWW(string url) { }
 
-        public string url { get; }
         public bool isDone => true;
         public string error => "WWW is not available in the engine stand-in";
         public Texture2D texture => null;
-        public byte[] bytes => new byte[0];
-        public string text => "";
         public override bool keepWaiting => false;
 
         public void LoadImageIntoTexture(Texture2D tex) { }
-        public void Dispose() { }
     }
 }

@@ -35,31 +35,14 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Engine.Clone(original, parent);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Engine.Clone(original, null);
-            Transform t = clone is GameObject g ? g.transform : ((Component)(Object)clone).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return clone;
-        }
-
-        public static Object Instantiate(Object original) => Engine.Clone(original, null);
-
-        public static Object Instantiate(Object original, Transform parent) => Engine.Clone(original, parent);
-
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
 
         public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
 
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-
         public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
 
+        /// <summary>The first component of the type on an active object of the loaded scene, or null.</summary>
         public static T FindObjectOfType<T>() where T : Object
         {
             foreach (Component c in Engine.LiveComponents())
@@ -67,16 +50,6 @@ namespace UnityEngine
                 if (c is T t && c.gameObject.activeInHierarchy) return t;
             }
             return null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            List<T> found = new List<T>();
-            foreach (Component c in Engine.LiveComponents())
-            {
-                if (c is T t && c.gameObject.activeInHierarchy) found.Add(t);
-            }
-            return found.ToArray();
         }
     }
 
@@ -88,25 +61,17 @@ namespace UnityEngine
         internal bool isAsset;
         private readonly Transform transformComponent;
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             transformComponent = new RectTransform();
             transformComponent.gameObjectRef = this;
-            this.components.Add(transformComponent);
+            components.Add(transformComponent);
             Engine.AddRoot(this);
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         public Transform transform => transformComponent;
         public GameObject gameObject => this;
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public bool activeSelf => activeSelfFlag;
 
@@ -150,12 +115,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             List<T> result = new List<T>();
@@ -166,49 +125,23 @@ namespace UnityEngine
             return result.ToArray();
         }
 
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        /// <summary>This object's and its descendants' components; inactive ones only with includeInactive.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> result = new List<T>();
-            for (Transform t = transform.parentTransform; t != null && !includeInactive; t = t.parentTransform)
-            {
-                if (!t.gameObject.activeSelfFlag) return result.ToArray();
-            }
-            CollectInChildren(this, includeInactive, result);
+            if (includeInactive || activeInHierarchy) Collect(this, includeInactive, result);
             return result.ToArray();
         }
 
-        /// <summary>Active means activeSelf up the chain, so a prefab's children are found too.</summary>
-        private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> result)
+        private static void Collect<T>(GameObject go, bool includeInactive, List<T> result)
         {
             if (!includeInactive && !go.activeSelfFlag) return;
             result.AddRange(go.GetComponents<T>());
-            foreach (Transform child in go.transform.children.ToArray())
+            foreach (Transform child in go.transform.children)
             {
-                CollectInChildren(child.gameObject, includeInactive, result);
+                Collect(child.gameObject, includeInactive, result);
             }
         }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-
-        public static GameObject Find(string name) => Host.FindOrNull(name);
     }
 
     public class Component : Object
@@ -217,20 +150,12 @@ namespace UnityEngine
 
         public GameObject gameObject => gameObjectRef;
         public Transform transform => gameObjectRef.transform;
-        public string tag { get => gameObjectRef.tag; set => gameObjectRef.tag = value; }
 
         public override string name { get => gameObjectRef != null ? gameObjectRef.name : base.name; set { if (gameObjectRef != null) gameObjectRef.name = value; else base.name = value; } }
 
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
         public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObjectRef.TryGetComponent(out component);
         public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObjectRef.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>() => gameObjectRef.GetComponentsInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectRef.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObjectRef.GetComponentInParent<T>();
-        public bool CompareTag(string tag) => gameObjectRef.tag == tag;
     }
 
     public class Behaviour : Component
@@ -263,11 +188,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
 
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
-
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class YieldInstruction

@@ -19,7 +19,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup => Engine.RealTime;
-        public static float timeSinceLevelLoad => time;
 
         internal static void Advance(float dt)
         {
@@ -64,13 +63,10 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isMobilePlatform => false;
-        public static bool isEditor => false;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static string streamingAssetsPath => AppContext.BaseDirectory + "StreamingAssets";
         public static string persistentDataPath => Directory.GetCurrentDirectory();
-        public static string dataPath => AppContext.BaseDirectory;
         public static string version => "1.0";
-        public static string identifier => "com.herocraft.deadshell";
         public static int targetFrameRate { get; set; } = -1;
 
         /// <summary>NotReachable when the env var NO_INTERNET=1 is set.</summary>
@@ -113,7 +109,6 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
@@ -213,7 +208,6 @@ namespace UnityEngine
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     /// <summary>Text assets from Resources/ beside the running assembly; sprites are blank ones named after the path.</summary>
@@ -251,7 +245,6 @@ namespace UnityEngine
     {
         public bool isDone { get; private set; }
         public float progress { get; private set; }
-        public bool allowSceneActivation { get; set; } = true;
         public override bool keepWaiting => !isDone;
 
         internal void Complete()
@@ -264,18 +257,11 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     /// <summary>A load replaces the scene with the one registered under the name (Host.RegisterScene) at the next frame.</summary>
     public static class SceneManager
     {
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.RequestScene(sceneName);
 
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
-
-        public static Scene GetActiveScene() => new Scene { name = Engine.currentScene };
     }
 }

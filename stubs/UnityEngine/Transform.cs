@@ -119,15 +119,6 @@ namespace UnityEngine
             return current;
         }
 
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-            {
-                if (t == p) return true;
-            }
-            return false;
-        }
-
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         private static float Div(float a, float b) => b == 0 ? 0 : a / b;
@@ -138,17 +129,8 @@ namespace UnityEngine
     {
         [SerializeField]
         private Vector2 m_SizeDelta = new Vector2(100, 100);
-        [SerializeField]
-        private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        [SerializeField]
-        private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
-        [SerializeField]
-        private Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-        public Vector2 anchorMin { get => m_AnchorMin; set => m_AnchorMin = value; }
-        public Vector2 anchorMax { get => m_AnchorMax; set => m_AnchorMax = value; }
-        public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
 
         public Vector2 anchoredPosition
         {
@@ -156,17 +138,7 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
 
-        public Rect rect => new Rect(-m_SizeDelta.x * m_Pivot.x, -m_SizeDelta.y * m_Pivot.y, m_SizeDelta.x, m_SizeDelta.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            m_SizeDelta = axis == Axis.Horizontal ? new Vector2(size, m_SizeDelta.y) : new Vector2(m_SizeDelta.x, size);
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
+        /// <summary>Centred on the pivot in the middle.</summary>
+        public Rect rect => new Rect(-m_SizeDelta.x / 2, -m_SizeDelta.y / 2, m_SizeDelta.x, m_SizeDelta.y);
     }
 }
