@@ -43,11 +43,13 @@ namespace DeadShell
         }
 
         /// <summary>
-        /// The room sprite is "room_" plus the lowercased type; halls cover three cells a side,
-        /// semi halls two.
+        /// The icons are named after the room id ("room3", "content3"). The room sprite is "room_"
+        /// plus the lowercased type; halls cover three cells a side, semi halls two.
         /// </summary>
         public void InitVisual(ExplorableType type, Color nLightColor)
         {
+            icon.name = "room" + RoomId;
+            contentIcon.name = "content" + RoomId;
             icon.sprite = roomSpHolder.GetSprite("room_" + type.ToString().ToLower());
             int cells = type == ExplorableType.SemiHall ? 2
                 : type == ExplorableType.Hall || type == ExplorableType.RombHall || type == ExplorableType.CenterHall ? 3 : 1;
