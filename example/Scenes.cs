@@ -31,6 +31,7 @@ namespace Example
             { "SecondLifeMenu.sortedDigitSprites", 9 },
             { "SpaceshipMenu.rewardBgs", 6 },
             { "SpaceshipMenu.rewardIcons", 6 },
+            { "TotalProgressMenu.statPanels", 6 },
             { "MenuManager.menuPrefabs", 0 },
             { "ScreenManager.screenPrefabs", 0 },
             { "Blackboard.objects", 0 },
@@ -107,7 +108,103 @@ namespace Example
                 Set(component, "dailyRewardPrefab", Prefab(typeof(DailyRewardPanel)));
             if (component is RaidMenu)
                 Set(component, "repeatSpinCost", RepeatSpinCost);
+            if (component is MainMenu)
+                Child(prefab, "creditsBar").AddComponent<CreditsBar>();
+            if (component is MainMenu || component is RaidMenu || component is NoEnergyMenu)
+                Child(prefab, "energy").AddComponent<EnergyStateUpdater>();
+            if (component is SettingsMenu)
+            {
+                // A label in the chosen language's own words, kept translated by AutoTranslate.
+                GameObject language = Child(prefab, "language");
+                language.AddComponent<Text>().text = "ui.settings.language";
+                language.AddComponent<AutoTranslate>();
+            }
+            if (component is WorldMapScreen)
+            {
+                // The farm raids' buttons are the children of their parent.
+                GameObject farmButtons = Child(prefab, "farmButtonsParent");
+                Set(component, "farmButtonsParent", farmButtons.transform);
+                for (int i = 0; i < DefaultCount; i++)
+                    Child(farmButtons, "farmButton" + i).AddComponent<WorldMapLevelButton>();
+            }
             Fill(prefab);
+            if (component is WorldMapScreen)
+                // The skull's card backs, shine and flash wait hidden until a skull is reached.
+                foreach (string hidden in new[] { "reversedCards0", "reversedCards1", "reversedCards2", "shine", "whitefade" })
+                    prefab.transform.Find(hidden).gameObject.SetActive(false);
+            if (component is NoEnergyMenu)
+                // The free-energy button is part of the group shown while a free video is available.
+                prefab.transform.Find("freeEnergyButton").SetParent(prefab.transform.Find("freeEnergyGroup"), false);
+            if (component is OpenGoldboxMenu)
+            {
+                // Both texts hold their localization keys, which the menu translates.
+                prefab.transform.Find("openGoldboxTip").GetComponent<Text>().text = "ui.goldbox.opentip";
+                prefab.transform.Find("getGoldboxCaption").GetComponent<Text>().text = "ui.goldbox.getmore";
+                // The card backs wait hidden until a box is opened.
+                foreach (ReversedCard card in prefab.GetComponentsInChildren<ReversedCard>(true))
+                    card.gameObject.SetActive(false);
+                // The buttons sit off the box's area, where any press counts as a drag of the box.
+                foreach (string button in new[] { "backButton", "altBackButton", "getGoldboxesButton" })
+                    prefab.transform.Find(button).localPosition = new Vector3(0, 200, 0);
+            }
+            if (component is SettingsMenu)
+                foreach (Slider slider in prefab.GetComponentsInChildren<Slider>(true))
+                    slider.maxValue = 10;
+            if (component is TotalProgressMenu)
+            {
+                StatPanel[] panels = prefab.GetComponentsInChildren<StatPanel>(true);
+                for (int i = 0; i < panels.Length; i++)
+                    Set(panels[i], "statType", (StatPanel.StatType)i);
+            }
+            if (component is MapViewer)
+            {
+                // Room icons sit below the scroll area, so a tap on one reaches ScrollMap.
+                Transform map = prefab.transform;
+                map.Find("roomParent").SetParent(map.Find("scrollMap"), false);
+                map.Find("offset").SetParent(map.Find("scrollMap/roomParent"), false);
+                foreach (string layer in new[] { "bgIconParent", "blickParent", "contentIconParent", "labelParent" })
+                    map.Find(layer).SetParent(map.Find("scrollMap/roomParent/offset"), false);
+            }
+            if (component is Room)
+                prefab.transform.Find("monstersCount").SetParent(prefab.transform.Find("labelsParent"), false);
+            if (component is MainMenu)
+            {
+                // The selected mercenary's buttons sit on its panel; the panel, its fade and the ship's
+                // countdown and reward button stay hidden until the code shows them.
+                Transform list = prefab.transform.Find("mercenariesList");
+                foreach (string button in new[] { "raidButton", "upgradeButton", "arsenalButton" })
+                    list.Find(button).SetParent(list.Find("mercActionsPanel"), false);
+                foreach (string hidden in new[] { "mercenariesList/mercActionsPanel", "mercenariesList/fade",
+                    "spaceshipIcon/bar", "spaceshipIcon/spaceshipTakeRewardButton" })
+                    prefab.transform.Find(hidden).gameObject.SetActive(false);
+            }
+            if (component is SpaceshipMenu)
+            {
+                // Each button and reward slot sits in the group the menu shows or hides for its state.
+                Transform menu = prefab.transform;
+                menu.Find("upgradeButton").SetParent(menu.Find("upgrade"), false);
+                menu.Find("exploreButton").SetParent(menu.Find("explore"), false);
+                foreach (string group in new[] { "upgrade", "explore" })
+                    menu.Find(group).SetParent(menu.Find("normalState"), false);
+                foreach (Transform slot in menu.Cast<Transform>().Where(t => t.name.StartsWith("reward") || t.name == "takeRewardButton").ToArray())
+                    slot.SetParent(menu.Find("takeRewardState"), false);
+            }
+            if (component is RaidMenu)
+            {
+                // The re-spin button and its price are offered as one group, as is the start button.
+                Transform menu = prefab.transform;
+                menu.Find("spinButton").SetParent(menu.Find("spin"), false);
+                menu.Find("spinCost").SetParent(menu.Find("spin"), false);
+                menu.Find("startRaidButton").SetParent(menu.Find("start"), false);
+            }
+            if (component is ArsenalMenu)
+            {
+                // The sell button and price show only after the player asks to sell.
+                Transform menu = prefab.transform;
+                menu.Find("showSellButton").SetParent(menu.Find("showSellContent"), false);
+                menu.Find("sellButton").SetParent(menu.Find("sellContent"), false);
+                menu.Find("sellText").SetParent(menu.Find("sellContent"), false);
+            }
             return component;
         }
 
@@ -177,7 +274,8 @@ namespace Example
             if (element == typeof(Sprite))
                 return Placeholder(field == "sortedDigitSprites" ? "digit_" + index : field + index);
             if (element == typeof(AudioClip))
-                return AudioClip.Create(field + index, 44100, 1, 44100, false);
+                // Music tracks last minutes, as the game's do; a short one would draw a new random track every few seconds.
+                return AudioClip.Create(field + index, field == "battleOstClips" ? 44100 * 300 : 44100, 1, 44100, false);
             if (element == typeof(GameObject))
                 return Child(owner.gameObject, field + index);
             if (typeof(Component).IsAssignableFrom(element))

@@ -110,7 +110,7 @@ namespace DeadShell
             IEnumerable<Pair<Weapon.WpType, int>> playerWeapons = Singleton<GlobalInventory>.Instance.GetWeapons();
             // Only the first non-axe weapon of the mercenary is shown as equipped; any further
             // ones are also put back into the shared inventory.
-            var mercWeapons = Singleton<GlobalInventory>.Instance.GetAllWeapons(currentMercenarie.Type);
+            var mercWeapons = Singleton<GlobalInventory>.Instance.GetAllWeapons(currentMercenarie.Type).ToList();
             bool isBredyFixed = false;
             foreach (var weapon in mercWeapons)
             {
@@ -121,6 +121,7 @@ namespace DeadShell
                 
                 if (isBredyFixed)
                 {
+                    Singleton<GlobalInventory>.Instance.RemoveWeapon(currentMercenarie.Type, weapon);
                     Singleton<GlobalInventory>.Instance.AddWeapon(weapon);
                 }
                 else

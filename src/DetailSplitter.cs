@@ -40,7 +40,8 @@ namespace DeadShell
                 owners[cell.X, cell.Y] = -1;
 
             Dictionary<Preset.Type, int> used = presets.ToDictionary(p => p.Kind, p => 0);
-            foreach (var cell in outline)
+            // Row by row, so each free cell is tried as the corner of a shape reaching right and down.
+            foreach (var cell in outline.OrderBy(c => c.Y).ThenBy(c => c.X))
             {
                 if (owners[cell.X, cell.Y] != -1)
                     continue;

@@ -200,8 +200,7 @@ namespace DeadShell
             Int32 rewardPerProgressPt = Convert.ToInt32(parsed[4]);
             Int32 goldboxRewardChance = Convert.ToInt32(parsed[5]);
 
-            // Gold box chance 10 gives a gold box for rolls 0..10, 11 of 100 values, because the
-            // roll test uses <=.
+            // Gold box chance 10 gives a gold box for rolls 0..9, 10 of 100 values.
             questInfo.Add(questType, new QuestInfo(
                 dropChance,
                 minProgress,
@@ -253,7 +252,7 @@ namespace DeadShell
             var progress = UnityEngine.Random.Range(info.MinProgress, info.MaxProgress+1);
             // Reward is worked out before the GatherCredits scaling, so 4 points at 25 pays 100
             // credits for a goal of 400 credits.
-            var reward = UnityEngine.Random.Range(0, 100) <= info.GoldboxRewardChance
+            var reward = UnityEngine.Random.Range(0, 100) < info.GoldboxRewardChance
                 ? -1
                 : progress*info.RewardPerProgressPt;
 

@@ -43,14 +43,15 @@ namespace DeadShell
         }
 
         /// <summary>
-        /// The icons are named after the room id ("room3", "content3"). The room sprite is "room_"
-        /// plus the lowercased type; halls cover three cells a side, semi halls two.
+        /// The icons are named after the room id ("room3", "content3"). Sprites are named after the
+        /// lowercased enum members (room type, content type, monster type; items "item_" plus the
+        /// item type). Halls cover three cells a side, semi halls two.
         /// </summary>
         public void InitVisual(ExplorableType type, Color nLightColor)
         {
             icon.name = "room" + RoomId;
             contentIcon.name = "content" + RoomId;
-            icon.sprite = roomSpHolder.GetSprite("room_" + type.ToString().ToLower());
+            icon.sprite = roomSpHolder.GetSprite(type.ToString().ToLower());
             int cells = type == ExplorableType.SemiHall ? 2
                 : type == ExplorableType.Hall || type == ExplorableType.RombHall || type == ExplorableType.CenterHall ? 3 : 1;
             icon.rectTransform.sizeDelta = new Vector2(cells * GameplayConsts.ROOM_SIZE_UNITY, cells * GameplayConsts.ROOM_SIZE_UNITY);
@@ -88,27 +89,27 @@ namespace DeadShell
 
         public void InitStartRoom()
         {
-            SetContent("content_start");
+            SetContent("start");
         }
 
         public void InitFinish()
         {
-            SetContent("content_finish");
+            SetContent("finish");
         }
 
         public void InitBox(string boxId)
         {
-            SetContent("content_box");
+            SetContent("box");
         }
 
         public void InitCorpse(string corpseId)
         {
-            SetContent("content_corpse");
+            SetContent("corpse");
         }
 
         public void InitAmbush(string monsterType)
         {
-            SetContent("monster_" + monsterType.ToLower());
+            SetContent(monsterType.ToLower());
         }
 
         public void InitItem(string itemType)
@@ -118,7 +119,7 @@ namespace DeadShell
 
         public void InitTerminal(Content.CnType type)
         {
-            SetContent("content_" + type.ToString().ToLower());
+            SetContent(type.ToString().ToLower());
         }
 
         public void InitEmpty()

@@ -18,7 +18,7 @@ namespace DeadShell
 
         public Sprite GetRandomSprite(params string[] except)
         {
-            Sprite[] allowed = sprites.Where(s => !except.Contains(s.name)).ToArray();
+            Sprite[] allowed = sprites.Where(s => except == null || !except.Contains(s.name)).ToArray();
             return allowed.Length == 0 ? null : allowed[Random.Range(0, allowed.Length)];
         }
     }

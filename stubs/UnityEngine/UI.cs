@@ -142,7 +142,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         public class SliderEvent : UnityEvent<float> { }
 
@@ -159,6 +159,19 @@ namespace UnityEngine.UI
         public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
+
+        /// <summary>A press or drag sets the value from the pointer's place across the slider's width.</summary>
+        public override void OnPointerDown(PointerEventData eventData) => SetFromPointer(eventData);
+        public void OnDrag(PointerEventData eventData) => SetFromPointer(eventData);
+
+        private void SetFromPointer(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            RectTransform rect = (RectTransform)transform;
+            float width = rect.sizeDelta.x * rect.lossyScale.x;
+            float left = rect.position.x - width / 2;
+            Set(m_MinValue + (m_MaxValue - m_MinValue) * Mathf.Clamp01((eventData.position.x - left) / width));
+        }
 
         /// <summary>Clamps to min..max and raises onValueChanged when the value changes.</summary>
         private void Set(float input)
