@@ -62,14 +62,14 @@ namespace Tests
         }
 
         [Fact]
-        public void SettingsShowVolumesCycleLanguagesAndShowVersionAndStats()
+        public void SettingsSaveVolumesCycleLanguagesAndShowVersionAndStats()
         {
             Game game = RewardTakenToday().Set("StatManager.kills", 12);
+            game.Run("tap settingsButton", "wait 0.3", "tap musicVolumeSlider", "drag soundVolumeSlider -30 0");
             game.Run("tap settingsButton", "wait 0.3", "tap buttonLang", "show",
                 "tap buttonLang", "tap buttonLang", "tap buttonLang", "tap buttonLang", "tap buttonLang", "tap buttonLang",
                 "tap buttonCredits", "tap buttonStats", "wait 0.5", "show");
-            Assert.Equal("100%", game.Text("musicVolumePercentText"));
-            Assert.Equal("100%", game.Text("soundVolumePercentText"));
+            Assert.Matches("musicVolumePercentText \"50%\"[\\s\\S]*soundVolumePercentText \"20%\"", game.Output);
             Assert.Contains("language \"Русский\"", game.Output);
             Assert.Equal("English", game.Text("language"));
             Assert.Equal("Version 1.0.0", game.Text("version"));
