@@ -129,9 +129,13 @@ namespace Example
             }
             Fill(prefab);
             if (component is WorldMapScreen)
+            {
                 // The skull's card backs, shine and flash wait hidden until a skull is reached.
-                foreach (string hidden in new[] { "reversedCards0", "reversedCards1", "reversedCards2", "shine", "whitefade" })
+                foreach (ReversedCard card in prefab.GetComponentsInChildren<ReversedCard>(true))
+                    card.gameObject.SetActive(false);
+                foreach (string hidden in new[] { "shine", "whitefade" })
                     prefab.transform.Find(hidden).gameObject.SetActive(false);
+            }
             if (component is NoEnergyMenu)
                 // The free-energy button is part of the group shown while a free video is available.
                 prefab.transform.Find("freeEnergyButton").SetParent(prefab.transform.Find("freeEnergyGroup"), false);

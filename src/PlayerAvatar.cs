@@ -4,7 +4,8 @@ using UnityEngine;
 namespace DeadShell
 {
     /// <summary>
-    /// The hero in a raid: the weapon in hand and health between 0 and the mercenary's Health.
+    /// The hero in a raid: the weapon in hand (an index into RaidData.CurrentWeapons, at first the
+    /// loadout's first weapon) and health between 0 and the mercenary's Health.
     /// </summary>
     public class PlayerAvatar
     {
@@ -15,6 +16,7 @@ namespace DeadShell
 
         private readonly Mercenarie merc;
         private readonly RaidData raidData;
+        private int weaponIndex;
 
         public PlayerAvatar(int id, Mercenarie nMerc, RaidData data)
         {
@@ -25,7 +27,16 @@ namespace DeadShell
         }
 
         public int Id { get; private set; }
-        public Weapon CurrentWeapon { get; private set; }
+
+        /// <summary>
+        /// Null until RaidData has made its loadout. The SuperArmor loadout holds only the cyborg
+        /// weapon and is never changed to, so the first weapon is the one in hand.
+        /// </summary>
+        public Weapon CurrentWeapon
+        {
+            get { return raidData.CurrentWeapons == null ? null : raidData.CurrentWeapons[weaponIndex]; }
+        }
+
         public int CurrentHealth { get; private set; }
         public int MaxHealth { get { return merc.Health; } }
 
@@ -34,7 +45,7 @@ namespace DeadShell
         /// </summary>
         public void ChangeWeapon(int index)
         {
-            CurrentWeapon = raidData.CurrentWeapons[index];
+            weaponIndex = index;
         }
 
         public void DecreaseHealth(int value)

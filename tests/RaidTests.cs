@@ -11,7 +11,8 @@ namespace Tests
     /// Sector 1 (the first raid's): 5 start (2, 3, 4); 4 ambush of two monsters (3, 5); 3 heal terminal (2, 4, 5);
     /// 2 corpse (1, 3, 5); 1 ammo terminal selling 60 chaingun rounds for 50 (0, 2); 0 finish (1).
     /// Sector 4: 6 start (3, 4, 10); 10 ambush of two monsters (6, 9, 11); 3 empty (0, 4, 5, 6, 8, 9);
-    /// 0 box holding 50 credits (1, 2, 3); 1 finish (0, 2); 11 ambush of one monster; 12 rooms in all.
+    /// 0 box holding 50 credits (1, 2, 3); 1 finish (0, 2); 9 empty (3, 8, 10); 8 empty (3, 7, 9);
+    /// 7 heal terminal (5, 8); 11 ambush of one monster; 12 rooms in all.
     /// </summary>
     public class RaidTests
     {
@@ -20,13 +21,13 @@ namespace Tests
             "tap mercIcons1/button", "tap raidButton", "wait 0.5", "tap startRaidButton", "wait 5",
         };
 
-        /// <summary>A returning player who took today's daily reward, with a raid rolled to the sector.</summary>
-        private static Game RaidRolled(int sector, string monster)
+        /// <summary>A returning player who took today's daily reward, with a raid rolled to the sector and monsters.</summary>
+        private static Game RaidRolled(int sector, string monsters)
         {
             return Game.Returning()
                 .Set("DailyRewards.data2", DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))
                 .Set("RaidMenu.data1", sector)
-                .Set("RaidMenu.data2", monster + " " + monster + " " + monster);
+                .Set("RaidMenu.data2", monsters);
         }
 
         private static string[] Script(string[] start, params string[] commands)
@@ -45,7 +46,7 @@ namespace Tests
         [Fact]
         public void AWonRaidCountsKillsRoomsAndCreditsAndGrantsThePickedReward()
         {
-            Game game = RaidRolled(4, "Ghoul");
+            Game game = RaidRolled(4, "Ghoul Ghoul Ghoul");
             game.Run(Script(StartRaid, "tap room10", "wait 1.5", "tap room6", "tap room3", "tap room0", "tap room0", "tap room1", "wait 3", "show",
                 "tap continueButton", "wait 6", "tap rewardSlots1/button", "wait 1.2", "tap continueButton", "wait 0.5"));
             Assert.DoesNotContain("Exception", game.Output);
@@ -61,7 +62,7 @@ namespace Tests
         [Fact]
         public void AHeroKilledInAFightIsOfferedASecondLifeAndNoEndsTheRaid()
         {
-            Game game = RaidRolled(1, "Golem");
+            Game game = RaidRolled(1, "Golem Golem Golem");
             game.Run(Script(StartRaid, "tap room4", "wait 2", "show", "tap noButton", "wait 3", "show",
                 "tap continueButton", "wait 1", "show"));
             Assert.DoesNotContain("Exception", game.Output);
@@ -87,6 +88,34 @@ namespace Tests
             Assert.False(rich.Shows("TerminalMenu(Clone)"), rich.Output);
             Assert.Equal("50", rich.GetDecrypted<Credits>("Credits.data"));
             Assert.Contains("ChaingunAmmo*120", rich.GetDecrypted<GlobalInventory>("GlobalInventory.data2"));
+        }
+
+        [Fact]
+        public void AHealTerminalChargesItsPriceAndRestoresFullHealth()
+        {
+            Game game = RaidRolled(4, "Ghoul Ghoul Ghoul").SetEncrypted<Credits>("Credits.data", "80");
+            game.Run(Script(StartRaid, "tap room10", "wait 1.5", "tap room9", "tap room8", "tap room7", "show",
+                "tap buyButton", "wait 0.3", "show"));
+            Assert.DoesNotContain("Exception", game.Output);
+            Assert.Matches("TerminalMenu\\(Clone\\)[^>]*desc \"Restore health\"", game.Output);
+            Assert.Matches("nymericHeroHealth \"[1-9]\\d?\"", game.Output);
+            Assert.False(game.Shows("TerminalMenu(Clone)"), game.Output);
+            Assert.Equal("100", game.Text("nymericHeroHealth"));
+            Assert.Equal("30", game.GetDecrypted<Credits>("Credits.data"));
+        }
+
+        [Fact]
+        public void UnderSuperArmorTheHeroFightsWithTheCyborgWeaponWithoutSpendingAmmo()
+        {
+            // Two monster slots drawn at the start move the event roll onto SuperArmor. Sector 2's map then:
+            // 1 start (0, 2, 3, 5, 6); 6 corpse (1, 5, 7, 8); 8 empty (6, 9, 10); 10 ambush of two monsters (8, 11).
+            Game game = RaidRolled(2, "None None Ghoul");
+            game.Run(Script(StartRaid, "show", "tap buttonOk", "tap room6", "tap room8", "tap room10", "wait 1.5", "show"));
+            Assert.DoesNotContain("Exception", game.Output);
+            Assert.Contains("eventImg [sprite:superArmorSprite]", game.Output);
+            Assert.Matches("\n *content10\n", game.Screen);
+            Assert.Matches("nymericHeroHealth \"[1-9]\\d?\"", game.Screen);
+            Assert.Contains("ChaingunAmmo*60", game.GetDecrypted<GlobalInventory>("GlobalInventory.data2"));
         }
 
         [Fact]

@@ -5,7 +5,10 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The rewarded videos' jobs: a second life in a raid, free energy.</summary>
+    /// <summary>
+    /// The rewarded videos' jobs: a second life in a raid, free energy. Under seed 1 sector 1's start (room 5) is next to
+    /// room 4, an ambush of two monsters.
+    /// </summary>
     public class VideoAdsTests
     {
         /// <summary>A returning player who took today's daily reward, with a rolled raid to sector 1.</summary>
