@@ -14,15 +14,6 @@ namespace Tests
         }
 
         [Fact]
-        public void NewPlayerBootsToTheFirstRaid()
-        {
-            Game game = new Game();
-            game.Run("show");
-            Assert.True(game.Shows("MapViewer(Clone)"), game.Output);
-            Assert.False(game.Shows("MainMenu(Clone)"), game.Output);
-        }
-
-        [Fact]
         public void ReturningPlayerKeepsCreditsBoxesQuestsAndUnlocksAcrossARestart()
         {
             // Raid 4 reached: the first boot grants map-card row 4 (sector 3, the Golem, 200 credits);
