@@ -128,14 +128,13 @@ namespace Example
                     Child(farmButtons, "farmButton" + i).AddComponent<WorldMapLevelButton>();
             }
             Fill(prefab);
+            // Card backs wait hidden until a box is opened or a skull is reached.
+            foreach (ReversedCard card in prefab.GetComponentsInChildren<ReversedCard>(true))
+                card.gameObject.SetActive(false);
             if (component is WorldMapScreen)
-            {
-                // The skull's card backs, shine and flash wait hidden until a skull is reached.
-                foreach (ReversedCard card in prefab.GetComponentsInChildren<ReversedCard>(true))
-                    card.gameObject.SetActive(false);
+                // The skull's shine and flash too.
                 foreach (string hidden in new[] { "shine", "whitefade" })
                     prefab.transform.Find(hidden).gameObject.SetActive(false);
-            }
             if (component is NoEnergyMenu)
                 // The free-energy button is part of the group shown while a free video is available.
                 prefab.transform.Find("freeEnergyButton").SetParent(prefab.transform.Find("freeEnergyGroup"), false);
@@ -144,9 +143,6 @@ namespace Example
                 // Both texts hold their localization keys, which the menu translates.
                 prefab.transform.Find("openGoldboxTip").GetComponent<Text>().text = "ui.goldbox.opentip";
                 prefab.transform.Find("getGoldboxCaption").GetComponent<Text>().text = "ui.goldbox.getmore";
-                // The card backs wait hidden until a box is opened.
-                foreach (ReversedCard card in prefab.GetComponentsInChildren<ReversedCard>(true))
-                    card.gameObject.SetActive(false);
                 // The buttons sit off the box's area, where any press counts as a drag of the box.
                 foreach (string button in new[] { "backButton", "altBackButton", "getGoldboxesButton" })
                     prefab.transform.Find(button).localPosition = new Vector3(0, 200, 0);
