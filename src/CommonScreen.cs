@@ -9,13 +9,11 @@ namespace DeadShell
     {
         protected IScreenManager screenManager;
         protected MenuManager menuManager;
-        protected Blackboard blackboard;
 
         public virtual void Init(IScreenManager screenManager, MenuManager menuManager, Blackboard blackboard)
         {
             this.screenManager = screenManager;
             this.menuManager = menuManager;
-            this.blackboard = blackboard;
         }
     }
 }

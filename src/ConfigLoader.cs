@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 namespace DeadShell
@@ -19,30 +18,21 @@ namespace DeadShell
 
         public void Load()
         {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            try
+            foreach (IConfigParser parser in parsers)
             {
-                foreach (IConfigParser parser in parsers)
+                TextAsset table = Resources.Load(parser.TableKey) as TextAsset;
+                if (table == null)
                 {
-                    TextAsset table = Resources.Load(parser.TableKey) as TextAsset;
-                    if (table == null)
-                    {
-                        Debug.LogError("ConfigLoader error: Cannot open table '" + parser.TableKey + "'.");
-                        continue;
-                    }
-
-                    string[] lines = table.text.Replace("\r", "").Split('\n');
-                    for (int i = 1; i < lines.Length; i++)
-                    {
-                        if (lines[i].Length > 0)
-                            parser.ParseLine(lines[i].Split('\t'), lines[0]);
-                    }
+                    Debug.LogError("ConfigLoader error: Cannot open table '" + parser.TableKey + "'.");
+                    continue;
                 }
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
+
+                string[] lines = table.text.Replace("\r", "").Split('\n');
+                for (int i = 1; i < lines.Length; i++)
+                {
+                    if (lines[i].Length > 0)
+                        parser.ParseLine(lines[i].Split('\t'), lines[0]);
+                }
             }
         }
     }

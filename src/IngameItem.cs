@@ -25,7 +25,6 @@ namespace DeadShell
             Credits1,
             Credits2,
             Credits3,
-            Melee,
             Fuel,
             PistolAmmo,
             Shrapnel,

@@ -15,8 +15,6 @@ namespace DeadShell
         {
             Id = id;
             MinLevel = minLevel;
-            MaxLevel = maxLevel;
-            EnterCost = enterCost;
             MonsterMinCount = monsterMinCount;
             SizeX = sizeX;
             SizeY = sizeY;
@@ -25,8 +23,6 @@ namespace DeadShell
 
         public int Id { get; private set; }
         public int MinLevel { get; private set; }
-        public int MaxLevel { get; private set; }
-        public int EnterCost { get; private set; }
         public int MonsterMinCount { get; private set; }
         public int MonsterAdd { get; private set; }
         public int MonsterMaxCount { get; private set; }
@@ -39,7 +35,6 @@ namespace DeadShell
         /// </summary>
         public List<Pair<float, string>> Content { get; private set; }
         public List<Pair<float, IngameItem.ItType>> ItemsFactory { get; private set; }
-        public List<Pair<float, IngameItem.ItType>> ItemsWorldshop { get; private set; }
         public List<Pair<float, MapEvent>> EventsOnMap { get; private set; }
 
         public void InitContent(List<Pair<float, string>> content)
@@ -50,7 +45,6 @@ namespace DeadShell
         public void InitItems(List<Pair<float, IngameItem.ItType>> itemsFactory, List<Pair<float, IngameItem.ItType>> itemsWorldshop)
         {
             ItemsFactory = itemsFactory;
-            ItemsWorldshop = itemsWorldshop;
         }
 
         public void InitEvents(List<Pair<float, MapEvent>> events)

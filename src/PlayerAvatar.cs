@@ -20,13 +20,10 @@ namespace DeadShell
 
         public PlayerAvatar(int id, Mercenarie nMerc, RaidData data)
         {
-            Id = id;
             merc = nMerc;
             raidData = data;
             CurrentHealth = merc.Health;
         }
-
-        public int Id { get; private set; }
 
         /// <summary>
         /// Null until RaidData has made its loadout. The SuperArmor loadout holds only the cyborg
