@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using Perks = GameplaySimulation.SimpleMercs.Perks;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Perks = GameplaySimulation.SimpleMercs.Perks;
 
 namespace DeadShell
 {

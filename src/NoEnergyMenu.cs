@@ -55,7 +55,7 @@ namespace DeadShell
 
         private void InitFreeEnergyGroup()
         {
-            videoAds = new VideoAds(VideoAdType.FreeEnergy, "VideoAds.FreeEnergy.last", "VideoAds.FreeEnergy.count", 3);
+            videoAds = new VideoAds(VideoAdType.FreeEnergy, "NoEnergyMenu.data1", "NoEnergyMenu.data2", 3);
             freeEnergyGroup.SetActive(videoAds.FreeVideoAvailable());
         }
 

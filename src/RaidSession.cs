@@ -207,7 +207,8 @@ namespace DeadShell
 
         /// <summary>
         /// Runs while LoadingBattleMenu covers the screen. The hero shoots the first living
-        /// monster, then every living monster hits back, until one side is down.
+        /// monster, then every living monster hits back, until one side is down; the map's arsenal
+        /// button then shows the rounds left.
         /// </summary>
         private void Fight()
         {
@@ -233,6 +234,7 @@ namespace DeadShell
                         hero.DecreaseHealth(Singleton<DifficultyManager>.Instance.ModifiedDamage(monster.Damage, level));
                 }
             }
+            mapViewer.gameObject.GetComponentsInChildren<ArsenalButton>(true)[0].UpdateInfo();
         }
 
         /// <summary>

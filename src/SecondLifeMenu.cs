@@ -1,6 +1,6 @@
 using System.Collections;
-using AdService;
 using System.Collections.Generic;
+using AdService;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -32,7 +32,6 @@ namespace DeadShell
         private Tweener shineTweener;
         public  event System.Action<bool> OnRestoredLife = delegate {};
         private bool startAds;
-        private VideoAds videoAds;
 
         private void Start()
         {
@@ -41,7 +40,6 @@ namespace DeadShell
             title.sprite = titleSpHolder.GetSprite("label_continue_" + Singleton<LocalizationManager>.Instance.CurrentLang.ToString().ToLower());
             noButton.onClick.AddListener(OnNoButtonClicked);
             videoAdsButton.onClick.AddListener(OnVideoAdsButtonClicked);
-            videoAds = new VideoAds(VideoAdType.SecondLife, "VideoAds.SecondLife.last", "VideoAds.SecondLife.count", 3);
             RewardedVideo.Ended += OnRewardedVideoEnded;
             SoundManager.Instance.GameOver();
             StartCoroutine(ProcessTimer());
@@ -98,8 +96,6 @@ namespace DeadShell
 
         private void OnRewardedVideoEnded(bool isSuccess)
         {
-            if (isSuccess)
-                videoAds.Purchase();
             menuManager.CloseMenu<SecondLifeMenu>();
             OnRestoredLife(isSuccess);
         }
@@ -113,8 +109,6 @@ namespace DeadShell
 
         private void OnVideoAdsButtonClicked()
         {
-            if (!videoAds.FreeVideoAvailable())
-                return;
             startAds = true;
             RewardedVideo.Show();
         }

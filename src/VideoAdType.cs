@@ -2,7 +2,6 @@ namespace DeadShell
 {
     public enum VideoAdType
     {
-        SecondLife,
         FreeEnergy
     }
 }

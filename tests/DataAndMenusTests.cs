@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Text.RegularExpressions;
 using DeadShell;
 using Xunit;
@@ -9,12 +8,6 @@ namespace Tests
     /// <summary>The main menu's jobs on the player's data: daily reward, quests, gold boxes, settings, exit.</summary>
     public class DataAndMenusTests
     {
-        /// <summary>A returning player who has already taken today's daily reward.</summary>
-        private static Game RewardTakenToday()
-        {
-            return Game.Returning().Set("DailyRewards.data2", DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-        }
-
         [Fact]
         public void DailyRewardIsOfferedTakenAndNotOfferedAgainTheSameDay()
         {
@@ -32,7 +25,7 @@ namespace Tests
         [Fact]
         public void ClaimingACompletedQuestPaysAndReplacesItAndAnIncompleteOnePaysNothing()
         {
-            Game game = RewardTakenToday()
+            Game game = Game.RewardTakenToday()
                 .Set("Quests.data1", "2 0 300 300 75")
                 .Set("Quests.data2", "3 0 3 3 -1")
                 .Set("Quests.data3", "0 1 0 3 60");
@@ -49,7 +42,7 @@ namespace Tests
         [Fact]
         public void OpeningTheLastGoldBoxFillsTheInventoryAndLocksTheBox()
         {
-            Game game = RewardTakenToday().SetEncrypted<GlobalInventory>("GlobalInventory.data1", "1");
+            Game game = Game.RewardTakenToday().SetEncrypted<GlobalInventory>("GlobalInventory.data1", "1");
             game.Run("tap shopButton", "wait 0.5", "drag activeGoldbox 0 100", "wait 1",
                 "tap reversedCards0/button", "tap reversedCards1/button", "tap reversedCards2/button", "wait 0.5",
                 "tap Card(Clone)/button", "wait 1.9", "tap Card(Clone)/button", "wait 1.9", "tap Card(Clone)/button", "wait 2.4",
@@ -64,7 +57,7 @@ namespace Tests
         [Fact]
         public void SettingsSaveVolumesCycleLanguagesAndShowVersionAndStats()
         {
-            Game game = RewardTakenToday().Set("StatManager.kills", 12);
+            Game game = Game.RewardTakenToday().Set("StatManager.kills", 12);
             game.Run("tap settingsButton", "wait 0.3", "tap musicVolumeSlider", "drag soundVolumeSlider -30 0");
             game.Run("tap settingsButton", "wait 0.3", "tap buttonLang", "show",
                 "tap buttonLang", "tap buttonLang", "tap buttonLang", "tap buttonLang", "tap buttonLang", "tap buttonLang",
@@ -79,7 +72,7 @@ namespace Tests
         [Fact]
         public void EscapeAsksBeforeQuittingAndNotificationsWaitWhileTheAppIsAway()
         {
-            Game game = RewardTakenToday();
+            Game game = Game.RewardTakenToday();
             game.Run("key Escape", "wait 0.3", "show", "pause", "resume", "tap exitButton", "show");
             Assert.Equal("Do you want to quit the game?", game.Text("exitTxt"));
             int paused = game.Output.IndexOf("> pause", StringComparison.Ordinal);

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -29,6 +31,24 @@ namespace Tests
         public static Game Returning()
         {
             return new Game().Set("Tutorial1.passed", 1);
+        }
+
+        /// <summary>A returning player who has already taken today's daily reward.</summary>
+        public static Game RewardTakenToday()
+        {
+            return Returning().Set("DailyRewards.data2", DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>A returning player who took today's daily reward, with a raid rolled to the sector and monsters.</summary>
+        public static Game RaidRolled(int sector, string monsters)
+        {
+            return RewardTakenToday().Set("RaidMenu.data1", sector).Set("RaidMenu.data2", monsters);
+        }
+
+        /// <summary>From the main menu: the first mercenary's raid menu, then the commands.</summary>
+        public static string[] RaidMenu(params string[] then)
+        {
+            return new[] { "tap mercIcons1/button", "tap raidButton", "wait 0.5" }.Concat(then).ToArray();
         }
 
         public Game Set(string key, int value)
@@ -103,10 +123,18 @@ namespace Tests
             }
         }
 
-        /// <summary>The text a Text object named `name` showed on the last `show`, or null.</summary>
-        public string Text(string name)
+        /// <summary>What the n-th `show` of the run printed, up to the next command.</summary>
+        public string Shown(int n)
         {
-            Match m = Regex.Match(Screen, "^ *" + Regex.Escape(name) + " \"([^\"]*)\"", RegexOptions.Multiline);
+            string block = Output.Split("> show")[n + 1];
+            int end = block.IndexOf("\n> ", StringComparison.Ordinal);
+            return end < 0 ? block : block.Substring(0, end);
+        }
+
+        /// <summary>The text a Text object named `name` showed on the screen (the last `show` when none is given), or null.</summary>
+        public string Text(string name, string screen = null)
+        {
+            Match m = Regex.Match(screen ?? Screen, "^ *" + Regex.Escape(name) + " \"([^\"]*)\"", RegexOptions.Multiline);
             return m.Success ? m.Groups[1].Value : null;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using DeadShell;
 using Xunit;
 
@@ -11,32 +10,14 @@ namespace Tests
     /// <summary>The main menu's mercenaries, perks, arsenal, spaceship, raid menu and energy.</summary>
     public class MercenariesTests
     {
-        /// <summary>A returning player who has already taken today's daily reward.</summary>
-        private static Game Player()
-        {
-            return Game.Returning().Set("DailyRewards.data2", DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
-        }
-
-        /// <summary>What the index-th `show` of the last run printed.</summary>
-        private static string Screen(Game game, int index)
-        {
-            return game.Output.Split("> show")[index + 1];
-        }
-
-        private static string Text(string screen, string name)
-        {
-            Match m = Regex.Match(screen, "^ *" + Regex.Escape(name) + " \"([^\"]*)\"", RegexOptions.Multiline);
-            return m.Success ? m.Groups[1].Value : null;
-        }
-
         [Fact]
         public void LockedMercenaryOpensNothingAndAPerkUpgradeCostsItsPriceUnlessCreditsAreShort()
         {
-            Game game = Player().SetEncrypted<Credits>("Credits.data", "150");
+            Game game = Game.RewardTakenToday().SetEncrypted<Credits>("Credits.data", "150");
             game.Run("tap mercIcons0/button", "wait 0.1", "show",
                 "tap mercIcons1/button", "tap upgradeButton", "wait 0.3", "tap MercenarieMenu(Clone)/upgradeButton",
                 "tap armorPerk/button", "tap MercenarieMenu(Clone)/upgradeButton", "wait 0.1", "show");
-            Assert.DoesNotContain("mercActionsPanel", Screen(game, 0));
+            Assert.DoesNotContain("mercActionsPanel", game.Shown(0));
             Assert.Equal("110", game.Text("mercHealth"));
             Assert.Equal("1", game.Text("labelText"));
             Assert.Equal("150", game.Text("upgradeCost"));
@@ -47,14 +28,14 @@ namespace Tests
         [Fact]
         public void ArsenalPagesSwapsUnequipsEquipsAndSellsUntilOnlyTheEmptySoundIsLeft()
         {
-            Game game = Player().SetEncrypted<GlobalInventory>("GlobalInventory.data3", "Pistol1*1");
+            Game game = Game.RewardTakenToday().SetEncrypted<GlobalInventory>("GlobalInventory.data3", "Pistol1*1");
             game.Run("tap mercIcons1/button", "tap upgradeButton", "wait 0.3", "tap MercenarieMenu(Clone)/arsenalButton/button",
                 "wait 0.3", "drag swipeHandler -60 0", "wait 0.5", "show",
                 "tap equipButton", "tap equipButton", "tap equipButton", "tap showSellButton", "tap sellButton",
                 "tap showSellButton", "tap sellButton", "wait 0.3",
                 "tap MercenarieMenu(Clone)/arsenalButton/button", "tap mercActionsPanel/arsenalButton/button", "wait 0.3", "show");
-            Assert.Equal("2/2", Text(Screen(game, 0), "currentPage"));
-            Assert.Matches("middleCard\\s+cover\\s+mainImage \\[sprite:pistol1\\]", Screen(game, 0));
+            Assert.Equal("2/2", game.Text("currentPage", game.Shown(0)));
+            Assert.Matches("middleCard\\s+cover\\s+mainImage \\[sprite:pistol1\\]", game.Shown(0));
             Assert.False(game.Shows("ArsenalMenu(Clone)"), game.Output);
             Assert.Equal("999", game.Text("ammoCount"));
             Assert.Equal("100", game.GetDecrypted<Credits>("Credits.data"));
@@ -65,7 +46,7 @@ namespace Tests
         [Fact]
         public void ArsenalMovesAMercenarysSecondWeaponToTheSharedInventoryOnce()
         {
-            Game game = Player().SetEncrypted<GlobalInventory>("GlobalInventory.data4", "Trooper")
+            Game game = Game.RewardTakenToday().SetEncrypted<GlobalInventory>("GlobalInventory.data4", "Trooper")
                 .SetEncrypted<GlobalInventory>("GlobalInventory.trooper", "Rifle1 Pistol1 TrooperAxe")
                 .SetEncrypted<Mercenaries>("Mercenaries.data", "1&1&0&0&0&0&1");
             game.Run("tap mercIcons1/button", "tap arsenalButton/button", "wait 0.3", "tap ArsenalMenu(Clone)/backButton",
@@ -86,12 +67,12 @@ namespace Tests
         [Fact]
         public void SpaceshipTakesCreditsUpToALevelExploresAndPaysOneItemPerLevel()
         {
-            Game game = Player().SetEncrypted<Credits>("Credits.data", "300");
+            Game game = Game.RewardTakenToday().SetEncrypted<Credits>("Credits.data", "300");
             game.Run("tap spaceshipNormalButton", "wait 0.3", "hold upgrade/upgradeButton 1", "hold upgrade/upgradeButton 1.5", "show",
                 "tap exploreButton", "wait 1.2", "show");
-            Assert.Equal("Level 2", Text(Screen(game, 0), "level"));
-            Assert.Equal("250/500", Text(Screen(game, 0), "upgradeProgress"));
-            Assert.Equal("50", Text(Screen(game, 0), "counter"));
+            Assert.Equal("Level 2", game.Text("level", game.Shown(0)));
+            Assert.Equal("250/500", game.Text("upgradeProgress", game.Shown(0)));
+            Assert.Equal("50", game.Text("counter", game.Shown(0)));
             Assert.Matches("spaceshipNormalButton \\(button\\)\\s+timer \"01:5\\d\"", game.Screen);
             Assert.False(game.Shows("SpaceshipMenu(Clone)"), game.Output);
 
@@ -105,7 +86,7 @@ namespace Tests
         [Fact]
         public void RaidMenuRollsFreeKeepsTheRollChargesReSpinsShowsScaledMonstersAndStarts()
         {
-            Game game = Player().SetEncrypted<Credits>("Credits.data", "150")
+            Game game = Game.RewardTakenToday().SetEncrypted<Credits>("Credits.data", "150")
                 .SetEncrypted<PlayerProgressManager>("PlayerProgressManager.data1", "10")
                 .SetEncrypted<PlayerProgressManager>("PlayerProgressManager.data2", "10");
             game.Run("tap mercIcons1/button", "tap raidButton", "wait 3.2", "show");
@@ -117,14 +98,14 @@ namespace Tests
 
             game.Run("tap mercIcons1/button", "tap raidButton", "wait 0.3", "show", "tap slots0/button", "wait 0.3", "show",
                 "tap MonsterInfoMenu(Clone)/backButton", "tap spinButton", "wait 3.2", "show", "tap startRaidButton", "wait 0.5", "show");
-            Assert.Equal(caption, Text(Screen(game, 0), "levelCaption"));
+            Assert.Equal(caption, game.Text("levelCaption", game.Shown(0)));
             for (int i = 0; i < 3; i++)
                 Assert.Matches("slots" + i + "\\s+button \\(button\\)\\s+buttonIcon .*\\s+icon1 \\[sprite:unit_" + roll[i].ToLower() + "\\]",
-                    Screen(game, 0));
+                    game.Shown(0));
             string health = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "Resources", "monsters.txt"))
                 .First(l => l.StartsWith(roll[0] + "\t")).Split('\t')[1];
-            Assert.Equal((int.Parse(health) * 120 / 100).ToString(), Text(Screen(game, 1), "monsterHealth"));
-            Assert.Matches("spin\\s+spinButton \\(button\\)\\s+spinCost \"100\"", Screen(game, 2));
+            Assert.Equal((int.Parse(health) * 120 / 100).ToString(), game.Text("monsterHealth", game.Shown(1)));
+            Assert.Matches("spin\\s+spinButton \\(button\\)\\s+spinCost \"100\"", game.Shown(2));
             Assert.True(game.Shows("WorldMapScreen(Clone)"), game.Output);
             Assert.Equal(EnergyManager.MaxEnergy - 1, game.GetInt("EnergyManager.data1"));
             Assert.Equal("100", game.GetDecrypted<Credits>("Credits.data"));
@@ -133,13 +114,13 @@ namespace Tests
         [Fact]
         public void EnergyComesBackEvery25MinutesAndWithNoneLeftStartOpensTheNoEnergyMenu()
         {
-            Game game = Player().Set("EnergyManager.data1", 0)
+            Game game = Game.RewardTakenToday().Set("EnergyManager.data1", 0)
                 .Set("EnergyManager.data2", DateTime.Now.AddSeconds(-2100).ToBinary().ToString(CultureInfo.InvariantCulture));
             game.Run("show");
             Assert.Matches("dolls0 \\[sprite:activeDollSprite\\]\\s+dolls1 \\[sprite:inactiveDollSprite\\]", game.Screen);
             Assert.Matches("^14:[0-5]\\d$", game.Text("timer"));
 
-            game = Player().Set("EnergyManager.data1", 0)
+            game = Game.RewardTakenToday().Set("EnergyManager.data1", 0)
                 .Set("EnergyManager.data2", DateTime.Now.AddSeconds(-600).ToBinary().ToString(CultureInfo.InvariantCulture));
             game.Run("tap mercIcons1/button", "tap raidButton", "wait 3.2", "tap startRaidButton", "wait 0.3",
                 "tap buyEnergyButton", "wait 0.3", "show");

@@ -1,5 +1,3 @@
-using System;
-using System.Globalization;
 using System.Text.RegularExpressions;
 using DeadShell;
 using Xunit;
@@ -16,28 +14,6 @@ namespace Tests
     /// </summary>
     public class RaidTests
     {
-        private static readonly string[] StartRaid =
-        {
-            "tap mercIcons1/button", "tap raidButton", "wait 0.5", "tap startRaidButton", "wait 5",
-        };
-
-        /// <summary>A returning player who took today's daily reward, with a raid rolled to the sector and monsters.</summary>
-        private static Game RaidRolled(int sector, string monsters)
-        {
-            return Game.Returning()
-                .Set("DailyRewards.data2", DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))
-                .Set("RaidMenu.data1", sector)
-                .Set("RaidMenu.data2", monsters);
-        }
-
-        private static string[] Script(string[] start, params string[] commands)
-        {
-            string[] script = new string[start.Length + commands.Length];
-            start.CopyTo(script, 0);
-            commands.CopyTo(script, start.Length);
-            return script;
-        }
-
         private static string Stat(Game game, string panel)
         {
             return Regex.Match(game.Output, panel + "\\s+value \"([^\"]*)\"").Groups[1].Value;
@@ -46,8 +22,8 @@ namespace Tests
         [Fact]
         public void AWonRaidCountsKillsRoomsAndCreditsAndGrantsThePickedReward()
         {
-            Game game = RaidRolled(4, "Ghoul Ghoul Ghoul");
-            game.Run(Script(StartRaid, "tap room10", "wait 1.5", "tap room6", "tap room3", "tap room0", "tap room0", "tap room1", "wait 3", "show",
+            Game game = Game.RaidRolled(4, "Ghoul Ghoul Ghoul");
+            game.Run(Game.RaidMenu("tap startRaidButton", "wait 5", "tap room10", "wait 1.5", "show", "tap room6", "tap room3", "tap room0", "tap room0", "tap room1", "wait 3", "show",
                 "tap continueButton", "wait 6", "tap rewardSlots1/button", "wait 1.2", "tap continueButton", "wait 0.5"));
             Assert.DoesNotContain("Exception", game.Output);
             Assert.Equal("2/3", Stat(game, "panels0"));
@@ -55,6 +31,9 @@ namespace Tests
             Assert.Equal("50", Stat(game, "panels2"));
             Assert.Equal("50", game.GetDecrypted<Credits>("Credits.data"));
             Assert.Matches("ChaingunAmmo\\*[1-5]?\\d\\b", game.GetDecrypted<GlobalInventory>("GlobalInventory.data2"));
+            // The map's counter shows, after the fight, the rounds left.
+            Assert.Equal(Regex.Match(game.GetDecrypted<GlobalInventory>("GlobalInventory.data2"), "ChaingunAmmo\\*(\\d+)").Groups[1].Value,
+                game.Text("ammoCount", game.Shown(0)));
             Assert.Equal("1", game.GetDecrypted<GlobalInventory>("GlobalInventory.data1"));
             Assert.Equal("2", game.GetDecrypted<PlayerProgressManager>("PlayerProgressManager.data1"));
         }
@@ -62,8 +41,8 @@ namespace Tests
         [Fact]
         public void AHeroKilledInAFightIsOfferedASecondLifeAndNoEndsTheRaid()
         {
-            Game game = RaidRolled(1, "Golem Golem Golem");
-            game.Run(Script(StartRaid, "tap room4", "wait 2", "show", "tap noButton", "wait 3", "show",
+            Game game = Game.RaidRolled(1, "Golem Golem Golem");
+            game.Run(Game.RaidMenu("tap startRaidButton", "wait 5", "tap room4", "wait 2", "show", "tap noButton", "wait 3", "show",
                 "tap continueButton", "wait 1", "show"));
             Assert.DoesNotContain("Exception", game.Output);
             Assert.Matches("SecondLifeMenu\\(Clone\\)[^>]*digitImg \\[sprite:digit_[5-8]\\]", game.Output);
@@ -93,8 +72,8 @@ namespace Tests
         [Fact]
         public void AHealTerminalChargesItsPriceAndRestoresFullHealth()
         {
-            Game game = RaidRolled(4, "Ghoul Ghoul Ghoul").SetEncrypted<Credits>("Credits.data", "80");
-            game.Run(Script(StartRaid, "tap room10", "wait 1.5", "tap room9", "tap room8", "tap room7", "show",
+            Game game = Game.RaidRolled(4, "Ghoul Ghoul Ghoul").SetEncrypted<Credits>("Credits.data", "80");
+            game.Run(Game.RaidMenu("tap startRaidButton", "wait 5", "tap room10", "wait 1.5", "tap room9", "tap room8", "tap room7", "show",
                 "tap buyButton", "wait 0.3", "show"));
             Assert.DoesNotContain("Exception", game.Output);
             Assert.Matches("TerminalMenu\\(Clone\\)[^>]*desc \"Restore health\"", game.Output);
@@ -109,8 +88,8 @@ namespace Tests
         {
             // Two monster slots drawn at the start move the event roll onto SuperArmor. Sector 2's map then:
             // 1 start (0, 2, 3, 5, 6); 6 corpse (1, 5, 7, 8); 8 empty (6, 9, 10); 10 ambush of two monsters (8, 11).
-            Game game = RaidRolled(2, "None None Ghoul");
-            game.Run(Script(StartRaid, "show", "tap buttonOk", "tap room6", "tap room8", "tap room10", "wait 1.5", "show"));
+            Game game = Game.RaidRolled(2, "None None Ghoul");
+            game.Run(Game.RaidMenu("tap startRaidButton", "wait 5", "show", "tap buttonOk", "tap room6", "tap room8", "tap room10", "wait 1.5", "show"));
             Assert.DoesNotContain("Exception", game.Output);
             Assert.Contains("eventImg [sprite:superArmorSprite]", game.Output);
             Assert.Matches("\n *content10\n", game.Screen);

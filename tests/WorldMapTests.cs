@@ -1,5 +1,3 @@
-using System;
-using System.Globalization;
 using DeadShell;
 using Xunit;
 
@@ -16,20 +14,9 @@ namespace Tests
         /// <summary>A returning player at the given story raid who took today's daily reward, with a raid rolled to the sector.</summary>
         private static Game RaidRolled(int raid, int sector, string monsters)
         {
-            return Game.Returning()
-                .Set("DailyRewards.data2", DateTime.Now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture))
+            return Game.RaidRolled(sector, monsters)
                 .SetEncrypted<PlayerProgressManager>("PlayerProgressManager.data1", raid.ToString())
-                .SetEncrypted<PlayerProgressManager>("PlayerProgressManager.data2", ((raid - 1) / 3 * 3 + 1).ToString())
-                .Set("RaidMenu.data1", sector)
-                .Set("RaidMenu.data2", monsters);
-        }
-
-        /// <summary>What the n-th `show` of the run printed.</summary>
-        private static string Shown(Game game, int n)
-        {
-            string block = game.Output.Split("> show")[n + 1];
-            int end = block.IndexOf("\n> ", StringComparison.Ordinal);
-            return end < 0 ? block : block.Substring(0, end);
+                .SetEncrypted<PlayerProgressManager>("PlayerProgressManager.data2", ((raid - 1) / 3 * 3 + 1).ToString());
         }
 
         [Fact]
@@ -37,11 +24,11 @@ namespace Tests
         {
             // Three unknown monsters are drawn at the start; seed 1 then draws Carnage for the sector.
             Game game = RaidRolled(1, 2, "None None None");
-            game.Run("tap mercIcons1/button", "tap raidButton", "wait 0.5", "tap startRaidButton", "wait 0.5", "show",
-                "wait 2", "show", "wait 3", "show");
-            Assert.DoesNotContain("MainMenu(Clone)", Shown(game, 0));
-            Assert.Matches("WorldMapScreen\\(Clone\\)[\\s\\S]*buttons0\\s+background \\[sprite:actualRaidSprite\\]", Shown(game, 0));
-            Assert.Matches("LoadingMapMenu\\(Clone\\)\\s+levelBackground \\[sprite:sector2\\]", Shown(game, 1));
+            game.Run(Game.RaidMenu("tap startRaidButton", "wait 0.5", "show",
+                "wait 2", "show", "wait 3", "show"));
+            Assert.DoesNotContain("MainMenu(Clone)", game.Shown(0));
+            Assert.Matches("WorldMapScreen\\(Clone\\)[\\s\\S]*buttons0\\s+background \\[sprite:actualRaidSprite\\]", game.Shown(0));
+            Assert.Matches("LoadingMapMenu\\(Clone\\)\\s+levelBackground \\[sprite:sector2\\]", game.Shown(1));
             Assert.True(game.Shows("MapViewer(Clone)"), game.Output);
             Assert.True(game.Shows("eventImg [sprite:carnageSprite]"), game.Output);
             Assert.Equal(5, game.GetInt("EnergyManager.data1"));
@@ -51,14 +38,14 @@ namespace Tests
         public void WinningTheThirdRaidOfAGroupScrollsTheMapAndTheSkullsCardsAreCollected()
         {
             Game game = RaidRolled(9, 4, "Ghoul Ghoul Ghoul");
-            game.Run("tap mercIcons1/button", "tap raidButton", "wait 0.5", "tap startRaidButton", "wait 5",
+            game.Run(Game.RaidMenu("tap startRaidButton", "wait 5",
                 "tap room3", "tap room0", "tap room1", "wait 3",
                 "tap continueButton", "wait 5", "tap rewardSlots1/button", "wait 2", "tap continueButton", "wait 1.2", "show",
                 "wait 4.5", "tap reversedCards0/button", "tap reversedCards1/button", "tap reversedCards2/button", "wait 0.5", "show",
-                "tap Card(Clone)/button", "wait 2", "tap Card(Clone)/button", "wait 0.5", "tap Card(Clone)/button", "wait 2.5", "show");
-            Assert.Matches("buttons2\\s+background \\[sprite:passedRaidSprite\\]\\s+text \"9\"", Shown(game, 0));
+                "tap Card(Clone)/button", "wait 2", "tap Card(Clone)/button", "wait 0.5", "tap Card(Clone)/button", "wait 2.5", "show"));
+            Assert.Matches("buttons2\\s+background \\[sprite:passedRaidSprite\\]\\s+text \"9\"", game.Shown(0));
             // Scrolled by a group: raid 10 is the actual one; skull 10 holds Mines (sector 4), a Shotgun Mk1 and Shrapnel.
-            string cards = Shown(game, 1);
+            string cards = game.Shown(1);
             Assert.Matches("buttons0\\s+background \\[sprite:actualRaidSprite\\][\\s\\S]*buttons1\\s+background \\[sprite:lockedRaidSprite\\]\\s+text \"11\"", cards);
             Assert.Contains("caption \"Mines\"", cards);
             Assert.Contains("caption \"Shotgun Mk1\"", cards);
@@ -76,18 +63,18 @@ namespace Tests
         public void AFarmRaidWalksToAFarmButtonAndBackAndAWinRaisesTheFarmLevelAndALossLowersIt()
         {
             Game won = RaidRolled(4, 1, "Ghoul Ghoul Ghoul");
-            won.Run("tap mercIcons1/button", "tap raidButton", "wait 0.5", "tap startFarmRaidButton", "wait 1", "show", "wait 6.5",
+            won.Run(Game.RaidMenu("tap startFarmRaidButton", "wait 1", "show", "wait 6.5",
                 "tap room6", "tap room4", "wait 2", "tap room1", "wait 3",
-                "tap continueButton", "wait 5", "tap rewardSlots1/button", "wait 2", "tap continueButton", "wait 3", "show", "wait 4", "show");
-            Assert.Matches("WorldMapScreen\\(Clone\\)\\s+farmButtonsParent\\s+farmButton0", Shown(won, 0));
-            Assert.Matches("WorldMapScreen\\(Clone\\)\\s+farmButtonsParent\\s+farmButton0", Shown(won, 1));
+                "tap continueButton", "wait 5", "tap rewardSlots1/button", "wait 2", "tap continueButton", "wait 3", "show", "wait 4", "show"));
+            Assert.Matches("WorldMapScreen\\(Clone\\)\\s+farmButtonsParent\\s+farmButton0", won.Shown(0));
+            Assert.Matches("WorldMapScreen\\(Clone\\)\\s+farmButtonsParent\\s+farmButton0", won.Shown(1));
             Assert.True(won.Shows("MainMenu(Clone)"), won.Output);
             Assert.Equal("5", won.GetDecrypted<PlayerProgressManager>("PlayerProgressManager.data3"));
             Assert.Equal("4", won.GetDecrypted<PlayerProgressManager>("PlayerProgressManager.data1"));
 
             Game lost = RaidRolled(4, 1, "Golem Golem Golem").SetEncrypted<PlayerProgressManager>("PlayerProgressManager.data3", "10");
-            lost.Run("tap mercIcons1/button", "tap raidButton", "wait 0.5", "tap startFarmRaidButton", "wait 7.5",
-                "tap room12", "wait 2", "tap noButton", "wait 1", "show");
+            lost.Run(Game.RaidMenu("tap startFarmRaidButton", "wait 7.5",
+                "tap room12", "wait 2", "tap noButton", "wait 1", "show"));
             Assert.True(lost.Shows("GameOverMenu(Clone)"), lost.Output);
             Assert.Equal("5", lost.GetDecrypted<PlayerProgressManager>("PlayerProgressManager.data3"));
         }
