@@ -17,15 +17,6 @@ namespace DG.Tweening
             return new Vector3(Lerp(a.x, b.x, e), Lerp(a.y, b.y, e), Lerp(a.z, b.z, e));
         }
 
-        // Shortest turn, as RotateMode.Fast does.
-        private static float Turn(float from, float to)
-        {
-            float d = (to - from) % 360f;
-            if (d > 180f) d -= 360f;
-            if (d < -180f) d += 360f;
-            return d;
-        }
-
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return new Tweener(target, duration, () =>
@@ -97,14 +88,10 @@ namespace DG.Tweening
             });
         }
 
+        // Only takes its time: nothing reads a rotation back.
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            return new Tweener(target, duration, () =>
-            {
-                Vector3 start = target.localEulerAngles;
-                Vector3 delta = new Vector3(Turn(start.x, endValue.x), Turn(start.y, endValue.y), Turn(start.z, endValue.z));
-                return e => target.localEulerAngles = new Vector3(start.x + delta.x * e, start.y + delta.y * e, start.z + delta.z * e);
-            });
+            return new Tweener(target, duration, () => e => { });
         }
 
         // Swings the local position along strength, vibrato times, fading out, back to the start.

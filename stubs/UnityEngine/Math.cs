@@ -69,7 +69,7 @@ namespace UnityEngine
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
-    /// <summary>Only keeps Euler angles; rotation takes no part in positions.</summary>
+    /// <summary>Only kept as set: nothing reads a rotation back, and rotation takes no part in positions.</summary>
     public struct Quaternion
     {
         public float x;
@@ -78,56 +78,6 @@ namespace UnityEngine
         public float w;
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
-
-        public static Quaternion Euler(float x, float y, float z) => Euler(new Vector3(x, y, z));
-
-        public static Quaternion Euler(Vector3 e)
-        {
-            double r = Math.PI / 180 / 2;
-            double cx = Math.Cos(e.x * r), sx = Math.Sin(e.x * r);
-            double cy = Math.Cos(e.y * r), sy = Math.Sin(e.y * r);
-            double cz = Math.Cos(e.z * r), sz = Math.Sin(e.z * r);
-            // Unity's order: z, then x, then y.
-            return new Quaternion(
-                (float)(sx * cy * cz + cx * sy * sz),
-                (float)(cx * sy * cz - sx * cy * sz),
-                (float)(cx * cy * sz - sx * sy * cz),
-                (float)(cx * cy * cz + sx * sy * sz));
-        }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double sinX = 2 * (w * x - y * z);
-                double ex = Math.Abs(sinX) >= 1 ? Math.CopySign(Math.PI / 2, sinX) : Math.Asin(sinX);
-                double ey = Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y));
-                double ez = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z));
-                return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-            }
-            set { this = Euler(value); }
-        }
-
-        private static float Deg(double rad)
-        {
-            double d = rad * 180 / Math.PI;
-            return (float)(d < 0 ? d + 360 : d);
-        }
-
-        public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
-            a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
-            a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
-            a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
-            a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-
-        public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-
-        public static bool operator ==(Quaternion a, Quaternion b) => a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-        public override bool Equals(object o) => o is Quaternion q && q == this;
-        public override int GetHashCode() => HashCode.Combine(x, y, z, w);
     }
 
     public struct Color

@@ -13,7 +13,7 @@ namespace UnityEngine
         [SerializeField]
         private Vector3 m_LocalPosition;
         [SerializeField]
-        private Quaternion m_LocalRotation = Quaternion.identity;
+        private Quaternion m_LocalRotation;
         [SerializeField]
         private Vector3 m_LocalScale = Vector3.one;
 
@@ -39,15 +39,6 @@ namespace UnityEngine
         }
 
         public Vector3 lossyScale => parentTransform == null ? m_LocalScale : Vector3.Scale(parentTransform.lossyScale, m_LocalScale);
-
-        public Quaternion rotation
-        {
-            get => parentTransform == null ? m_LocalRotation : parentTransform.rotation * m_LocalRotation;
-            set => m_LocalRotation = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value;
-        }
-
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
         public Transform parent { get => parentTransform; set => SetParent(value, true); }
 
