@@ -17,12 +17,10 @@ namespace EngineStandIn
     /// </summary>
     internal static class Engine
     {
-        /// <summary>Root objects of the scene and those kept by DontDestroyOnLoad, in hierarchy order.</summary>
+        /// <summary>Root objects of the scene, in hierarchy order.</summary>
         internal static readonly List<GameObject> roots = new List<GameObject>();
-        private static readonly HashSet<GameObject> persistent = new HashSet<GameObject>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
         private static readonly List<Object> pendingDestroys = new List<Object>();
-        private static readonly List<KeyValuePair<float, Object>> timedDestroys = new List<KeyValuePair<float, Object>>();
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly List<AsyncOperation> pendingOperations = new List<AsyncOperation>();
         private static string pendingScene;
@@ -69,12 +67,6 @@ namespace EngineStandIn
         {
             go.isAsset = true;
             roots.Remove(go);
-        }
-
-        internal static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target is Component c ? c.gameObject : target as GameObject;
-            persistent.Add(go.transform.root.gameObject);
         }
 
         /// <summary>Every live component of the loaded objects, in hierarchy order.</summary>
@@ -211,17 +203,10 @@ namespace EngineStandIn
 
         // ---------------------------------------------------------------- destroy
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
             if (obj == null) return;
-            if (delay > 0)
-            {
-                timedDestroys.Add(new KeyValuePair<float, Object>(Time.time + delay, obj));
-            }
-            else
-            {
-                pendingDestroys.Add(obj);
-            }
+            pendingDestroys.Add(obj);
         }
 
         internal static void DestroyNow(Object obj)
@@ -253,7 +238,6 @@ namespace EngineStandIn
             Transform t = go.transform;
             if (t.parentTransform != null) t.parentTransform.children.Remove(t);
             roots.Remove(go);
-            persistent.Remove(go);
         }
 
         private static void DestroyTree(GameObject go)
@@ -293,14 +277,6 @@ namespace EngineStandIn
 
         private static void ProcessDestroys()
         {
-            for (int i = timedDestroys.Count - 1; i >= 0; i--)
-            {
-                if (timedDestroys[i].Key <= Time.time)
-                {
-                    pendingDestroys.Add(timedDestroys[i].Value);
-                    timedDestroys.RemoveAt(i);
-                }
-            }
             while (pendingDestroys.Count > 0)
             {
                 Object obj = pendingDestroys[0];
@@ -402,8 +378,7 @@ namespace EngineStandIn
         private enum Phase
         {
             Fixed,
-            AfterUpdate,
-            EndOfFrame
+            AfterUpdate
         }
 
         private static void ResumeCoroutines(Phase phase)
@@ -417,10 +392,6 @@ namespace EngineStandIn
                 if (w is WaitForFixedUpdate)
                 {
                     resume = phase == Phase.Fixed && laterFrame;
-                }
-                else if (w is WaitForEndOfFrame)
-                {
-                    resume = phase == Phase.EndOfFrame;
                 }
                 else if (phase != Phase.AfterUpdate || !laterFrame || w is Coroutine)
                 {
@@ -462,7 +433,7 @@ namespace EngineStandIn
             pendingScene = null;
             foreach (GameObject root in roots.ToArray())
             {
-                if (!persistent.Contains(root)) DestroyGameObject(root);
+                DestroyGameObject(root);
             }
             Build(scenes[name]);
             foreach (AsyncOperation op in pendingOperations)
@@ -552,11 +523,6 @@ namespace EngineStandIn
             }
             RaiseFrameUpdate();
             ResumeCoroutines(Phase.AfterUpdate);
-            foreach (MonoBehaviour mb in LiveBehaviours())
-            {
-                if (mb.started && mb.onEnabled) Send(mb, "LateUpdate");
-            }
-            ResumeCoroutines(Phase.EndOfFrame);
             Input.EndFrame();
             ProcessDestroys();
         }

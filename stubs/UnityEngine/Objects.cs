@@ -25,8 +25,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static implicit operator bool(Object o) => !IsNull(o);
-
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override int GetHashCode() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -36,11 +34,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
 
         /// <summary>Takes effect at the end of the frame.</summary>
-        public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
-
-        public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-
-        public static void DontDestroyOnLoad(Object target) => Engine.DontDestroyOnLoad(target);
+        public static void Destroy(Object obj) => Engine.Destroy(obj);
 
         /// <summary>The first component of the type on an active object of the loaded scene, or null.</summary>
         public static T FindObjectOfType<T>() where T : Object
@@ -154,8 +148,6 @@ namespace UnityEngine
         public override string name { get => gameObjectRef != null ? gameObjectRef.name : base.name; set { if (gameObjectRef != null) gameObjectRef.name = value; else base.name = value; } }
 
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
-        public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
     }
 
     public class Behaviour : Component
@@ -185,10 +177,6 @@ namespace UnityEngine
         internal bool onEnabled;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(routine);
-
-        public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
     }
 
     public class YieldInstruction
@@ -222,29 +210,13 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitWhile : CustomYieldInstruction
     {
         private readonly Func<bool> predicate;
         public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => predicate();
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
     }
 
     [AttributeUsage(AttributeTargets.Field)]
