@@ -33,8 +33,6 @@ namespace EngineStandIn
         private static double lastFrameReal = -1;
         private const double FramePeriod = 1.0 / 60.0;
 
-        internal static float RealTime => (float)clock.Elapsed.TotalSeconds;
-
         // ---------------------------------------------------------------- hierarchy
 
         internal static void AddRoot(GameObject go)

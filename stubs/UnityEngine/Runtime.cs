@@ -13,17 +13,13 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float fixedTime => time;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float realtimeSinceStartup => Engine.RealTime;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
@@ -65,8 +61,6 @@ namespace UnityEngine
         public static bool isMobilePlatform => false;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static string streamingAssetsPath => AppContext.BaseDirectory + "StreamingAssets";
-        public static string persistentDataPath => Directory.GetCurrentDirectory();
-        public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
 
         /// <summary>NotReachable when the env var NO_INTERNET=1 is set.</summary>
@@ -99,7 +93,6 @@ namespace UnityEngine
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 420f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
     }
 
@@ -108,20 +101,9 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
-
-        public static void Assert(bool condition)
-        {
-            if (!condition) Console.WriteLine("Assertion failed");
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) Console.WriteLine("Assertion failed: " + message);
-        }
     }
 
     /// <summary>
@@ -180,7 +162,6 @@ namespace UnityEngine
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Data.Ints.TryGetValue(key, out int v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Data.Floats.TryGetValue(key, out float v) ? v : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Data.Strings.TryGetValue(key, out string v) ? v : defaultValue;
@@ -210,7 +191,7 @@ namespace UnityEngine
         public string text { get; }
     }
 
-    /// <summary>Text assets from Resources/ beside the running assembly; sprites are blank ones named after the path.</summary>
+    /// <summary>Text assets from Resources/ beside the running assembly.</summary>
     public static class Resources
     {
         private static readonly string[] TextExtensions = { ".txt", ".csv", ".json", ".xml", ".bytes" };
@@ -223,12 +204,6 @@ namespace UnityEngine
                 if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             }
             return null;
-        }
-
-        public static T Load<T>(string path) where T : Object
-        {
-            if (typeof(T) == typeof(Sprite)) return (T)(Object)new Sprite { name = path };
-            return Load(path) as T;
         }
     }
 
@@ -261,7 +236,5 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.RequestScene(sceneName);
-
-        public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);
     }
 }
