@@ -10,8 +10,6 @@ namespace UnityEngine.Events
     {
         internal readonly List<System.Delegate> listeners = new List<System.Delegate>();
 
-        public void RemoveAllListeners() => listeners.Clear();
-
         protected System.Delegate[] Snapshot() => listeners.ToArray();
     }
 
@@ -32,7 +30,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 
         public void Invoke(T0 arg0)
         {

@@ -151,14 +151,12 @@ namespace EngineStandIn
             for (int i = 1; i <= DragSteps; i++)
             {
                 Vector2 position = start + new Vector2(dx, dy) * i / DragSteps;
-                Vector2 delta = position - data.position;
                 Input.mousePosition = position;
-                SetTouch(position, delta, TouchPhase.Moved);
+                SetTouch(TouchPhase.Moved);
                 bool first = i == 1;
                 Input.pointerEvents.Add(() =>
                 {
                     data.position = position;
-                    data.delta = delta;
                     if (Blocked(go)) return;
                     if (first)
                     {
@@ -184,7 +182,7 @@ namespace EngineStandIn
             Input.mouseHeld = true;
             Input.mouseDown = true;
             Input.mousePosition = position;
-            SetTouch(position, Vector2.zero, TouchPhase.Began);
+            SetTouch(TouchPhase.Began);
             Input.pointerEvents.Add(() =>
             {
                 if (Blocked(go)) return;
@@ -197,8 +195,7 @@ namespace EngineStandIn
         private static void Release(GameObject go, PointerEventData data, bool click)
         {
             Input.mouseHeld = false;
-            Input.mouseUp = true;
-            SetTouch(data.position, Vector2.zero, TouchPhase.Ended);
+            SetTouch(TouchPhase.Ended);
             Input.pointerEvents.Add(() =>
             {
                 if (Blocked(go)) return;
@@ -208,10 +205,10 @@ namespace EngineStandIn
             Frame();
         }
 
-        private static void SetTouch(Vector2 position, Vector2 delta, TouchPhase phase)
+        private static void SetTouch(TouchPhase phase)
         {
             Input.touchList.Clear();
-            Input.touchList.Add(new Touch { fingerId = 0, position = position, deltaPosition = delta, phase = phase, pressure = 1f, maximumPossiblePressure = 1f });
+            Input.touchList.Add(new Touch { phase = phase, pressure = 1f, maximumPossiblePressure = 1f });
         }
 
         /// <summary>A CanvasGroup up the chain with blocksRaycasts off lets the pointer pass through.</summary>
@@ -234,7 +231,6 @@ namespace EngineStandIn
             Input.keysDown.Add(key);
             Frame();
             Input.keysHeld.Remove(key);
-            Input.keysUp.Add(key);
             Frame();
         }
 

@@ -27,15 +27,11 @@ namespace UnityEngine
         Began,
         Moved,
         Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
         public float pressure { get; set; }
         public float maximumPossiblePressure { get; set; }
@@ -46,10 +42,8 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         internal static bool mouseHeld;
         internal static bool mouseDown;
-        internal static bool mouseUp;
         internal static readonly List<Touch> touchList = new List<Touch>();
         /// <summary>Pointer events the host queued for the next frame, sent before Update as the EventSystem does.</summary>
         internal static readonly List<Action> pointerEvents = new List<Action>();
@@ -58,10 +52,8 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => keysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => keysUp.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && mouseHeld;
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && mouseUp;
         public static int touchCount => touchList.Count;
         public static Touch[] touches => touchList.ToArray();
         public static Touch GetTouch(int index) => touchList[index];
@@ -76,19 +68,16 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Ends the one-frame states: key/button down and up, touches that ended.</summary>
+        /// <summary>Ends the one-frame states: key/button down, touches that ended.</summary>
         internal static void EndFrame()
         {
             keysDown.Clear();
-            keysUp.Clear();
             mouseDown = false;
-            mouseUp = false;
             touchList.RemoveAll(t => t.phase == TouchPhase.Ended);
             for (int i = 0; i < touchList.Count; i++)
             {
                 Touch t = touchList[i];
                 t.phase = TouchPhase.Stationary;
-                t.deltaPosition = Vector2.zero;
                 touchList[i] = t;
             }
         }
@@ -145,7 +134,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
         /// <summary>The object under the pointer (the one the host command names).</summary>
         public RaycastResult pointerCurrentRaycast { get; set; }

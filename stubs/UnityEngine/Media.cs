@@ -39,12 +39,10 @@ namespace UnityEngine
     {
         private float startTime;
         private bool playing;
-        private float oneShotEnd;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
 
         private float Elapsed => Time.unscaledTime - startTime;
 
@@ -52,7 +50,6 @@ namespace UnityEngine
         {
             get
             {
-                if (Time.unscaledTime < oneShotEnd) return true;
                 if (!playing || clip == null) return false;
                 return loop || Elapsed < clip.length;
             }
@@ -77,24 +74,13 @@ namespace UnityEngine
         public void Stop()
         {
             playing = false;
-            oneShotEnd = 0f;
-        }
-
-        public void PlayOneShot(AudioClip oneShot) => PlayOneShot(oneShot, 1f);
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
-            if (oneShot != null) oneShotEnd = Math.Max(oneShotEnd, Time.unscaledTime + oneShot.length);
         }
     }
 
-    /// <summary>No particles: only whether it plays.</summary>
+    /// <summary>No particles: Play and Clear do nothing.</summary>
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
         public void Clear() { }
     }
 
@@ -148,14 +134,13 @@ namespace UnityEngine
     {
         internal Sprite() { }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { rect = rect, name = texture.name };
         }
     }
 

@@ -69,8 +69,6 @@ namespace UnityEngine
             Engine.Sync(gameObject);
         }
 
-        public int GetSiblingIndex() => parentTransform != null ? parentTransform.children.IndexOf(this) : Engine.roots.IndexOf(gameObject);
-
         public void SetSiblingIndex(int index)
         {
             if (parentTransform == null)
@@ -82,8 +80,6 @@ namespace UnityEngine
             siblings.Remove(this);
             siblings.Insert(System.Math.Clamp(index, 0, siblings.Count), this);
         }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
 
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
@@ -113,21 +109,12 @@ namespace UnityEngine
         private static float Div(float a, float b) => b == 0 ? 0 : a / b;
     }
 
-    /// <summary>Every GameObject's transform is a RectTransform; anchoredPosition is the local position's x and y.</summary>
+    /// <summary>Every GameObject's transform is a RectTransform.</summary>
     public sealed class RectTransform : Transform
     {
         [SerializeField]
         private Vector2 m_SizeDelta = new Vector2(100, 100);
 
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
-
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
-
-        /// <summary>Centred on the pivot in the middle.</summary>
-        public Rect rect => new Rect(-m_SizeDelta.x / 2, -m_SizeDelta.y / 2, m_SizeDelta.x, m_SizeDelta.y);
     }
 }

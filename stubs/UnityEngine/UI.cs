@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not rebuilt): UI components (Graphic, Image, Text, Button, Slider, Canvas...) without rendering.
+// Stand-in for the Unity engine (not rebuilt): UI components (Graphic, Image, Text, Button, Slider, CanvasGroup...) without rendering.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -19,10 +19,6 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
-    public sealed class Canvas : Behaviour
-    {
-    }
-
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField]
@@ -46,11 +42,8 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private Color m_Color = Color.white;
-        [SerializeField]
-        private bool m_RaycastTarget = true;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
-        public bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public RectTransform rectTransform => (RectTransform)transform;
 
         public virtual void SetNativeSize() { }
@@ -84,11 +77,8 @@ namespace UnityEngine.UI
     {
         [SerializeField]
         private string m_Text = "";
-        [SerializeField]
-        private int m_FontSize = 14;
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
     }
 
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
@@ -156,7 +146,6 @@ namespace UnityEngine.UI
         private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
         public float value { get => m_Value; set => Set(value); }
 
