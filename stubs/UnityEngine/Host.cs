@@ -157,20 +157,11 @@ namespace EngineStandIn
                 Input.pointerEvents.Add(() =>
                 {
                     data.position = position;
-                    if (Blocked(go)) return;
-                    if (first)
-                    {
-                        dragTarget = ExecuteEvents.GetEventHandler<IDragHandler>(go);
-                        ExecuteEvents.ExecuteHierarchy<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
-                    }
+                    if (first) dragTarget = ExecuteEvents.GetEventHandler<IDragHandler>(go);
                     ExecuteEvents.Execute<IDragHandler>(dragTarget, h => h.OnDrag(data));
                 });
                 Frame();
             }
-            Input.pointerEvents.Add(() =>
-            {
-                if (dragTarget != null) ExecuteEvents.ExecuteHierarchy<IEndDragHandler>(dragTarget, h => h.OnEndDrag(data));
-            });
             Release(go, data, false);
         }
 
@@ -185,7 +176,6 @@ namespace EngineStandIn
             SetTouch(TouchPhase.Began);
             Input.pointerEvents.Add(() =>
             {
-                if (Blocked(go)) return;
                 ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             });
             Frame();
@@ -198,7 +188,6 @@ namespace EngineStandIn
             SetTouch(TouchPhase.Ended);
             Input.pointerEvents.Add(() =>
             {
-                if (Blocked(go)) return;
                 ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(go, h => h.OnPointerUp(data));
                 if (click) ExecuteEvents.ExecuteHierarchy<IPointerClickHandler>(go, h => h.OnPointerClick(data));
             });
@@ -209,19 +198,6 @@ namespace EngineStandIn
         {
             Input.touchList.Clear();
             Input.touchList.Add(new Touch { phase = phase, pressure = 1f, maximumPossiblePressure = 1f });
-        }
-
-        /// <summary>A CanvasGroup up the chain with blocksRaycasts off lets the pointer pass through.</summary>
-        private static bool Blocked(GameObject go)
-        {
-            for (Transform t = go.transform; t != null; t = t.parent)
-            {
-                foreach (CanvasGroup g in t.gameObject.GetComponents<CanvasGroup>())
-                {
-                    if (g.enabled && !g.blocksRaycasts) return true;
-                }
-            }
-            return false;
         }
 
         /// <summary>Key down for one frame, up the next.</summary>

@@ -23,16 +23,8 @@ namespace UnityEngine
     {
         [SerializeField]
         private float m_Alpha = 1f;
-        [SerializeField]
-        private bool m_Interactable = true;
-        [SerializeField]
-        private bool m_BlocksRaycasts = true;
 
         public float alpha { get => m_Alpha; set => m_Alpha = Mathf.Clamp01(value); }
-        /// <summary>Off: the Selectables below are not interactable.</summary>
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
-        /// <summary>Off: the pointer passes through the objects below.</summary>
-        public bool blocksRaycasts { get => m_BlocksRaycasts; set => m_BlocksRaycasts = value; }
     }
 }
 
@@ -92,26 +84,9 @@ namespace UnityEngine.UI
         }
 
         [SerializeField]
-        private bool m_Interactable = true;
-        [SerializeField]
         private Transition m_Transition = Transition.ColorTint;
 
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Transition transition { get => m_Transition; set => m_Transition = value; }
-
-        /// <summary>Interactable and not switched off by a CanvasGroup up the chain.</summary>
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                foreach (CanvasGroup g in t.gameObject.GetComponents<CanvasGroup>())
-                {
-                    if (g.enabled && !g.interactable) return false;
-                }
-            }
-            return true;
-        }
 
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
@@ -125,10 +100,10 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
 
-        /// <summary>Invokes onClick when active and interactable.</summary>
+        /// <summary>Invokes onClick when active.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
+            if (IsActive()) m_OnClick.Invoke();
         }
     }
 
@@ -155,7 +130,7 @@ namespace UnityEngine.UI
 
         private void SetFromPointer(PointerEventData eventData)
         {
-            if (!IsActive() || !IsInteractable()) return;
+            if (!IsActive()) return;
             RectTransform rect = (RectTransform)transform;
             float width = rect.sizeDelta.x * rect.lossyScale.x;
             float left = rect.position.x - width / 2;
