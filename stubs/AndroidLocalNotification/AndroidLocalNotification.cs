@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class AndroidLocalNotification
 {
-    public enum NotificationExecuteMode { Inexact, Exact, ExactAndAllowWhileIdle }
+    public enum NotificationExecuteMode { Inexact }
 
     // Id -> "title: message" of every notification scheduled and not cancelled.
     public static readonly Dictionary<int, string> Scheduled = new Dictionary<int, string>();

@@ -14,13 +14,13 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, InQuad, OutQuad, InOutQuad, OutCubic, InBack, OutBack, OutBounce }
+    public enum Ease { Linear, OutQuad, InOutQuad, OutCubic }
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
     public enum RotateMode { Fast }
 
-    public enum UpdateType { Normal, Fixed }
+    public enum UpdateType { Fixed }
 
     public static class DOTween
     {
@@ -70,20 +70,11 @@ namespace DG.Tweening
 
         internal static float Evaluate(Ease ease, float t)
         {
-            const float s = 1.70158f;
             switch (ease)
             {
                 case Ease.Linear: return t;
-                case Ease.InQuad: return t * t;
                 case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
                 case Ease.OutCubic: return (t - 1f) * (t - 1f) * (t - 1f) + 1f;
-                case Ease.InBack: return t * t * ((s + 1f) * t - s);
-                case Ease.OutBack: return (t - 1f) * (t - 1f) * ((s + 1f) * (t - 1f) + s) + 1f;
-                case Ease.OutBounce:
-                    if (t < 1f / 2.75f) return 7.5625f * t * t;
-                    if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
-                    if (t < 2.5f / 2.75f) { t -= 2.25f / 2.75f; return 7.5625f * t * t + 0.9375f; }
-                    t -= 2.625f / 2.75f; return 7.5625f * t * t + 0.984375f;
                 default: return -t * (t - 2f);
             }
         }

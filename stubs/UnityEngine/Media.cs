@@ -86,7 +86,6 @@ namespace UnityEngine
 
     public enum FilterMode
     {
-        Point,
         Bilinear,
         Trilinear
     }
@@ -94,9 +93,7 @@ namespace UnityEngine
     public enum TextureWrapMode
     {
         Repeat,
-        Clamp,
-        Mirror,
-        MirrorOnce
+        Clamp
     }
 
     public class Texture : Object
