@@ -94,20 +94,10 @@ namespace DG.Tweening
             return new Tweener(target, duration, () => e => { });
         }
 
-        // Swings the local position along strength, vibrato times, fading out, back to the start.
+        // Only takes its time: a shake ends where it started.
         public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
         {
-            Tweener t = new Tweener(target, duration, () =>
-            {
-                Vector3 start = target.localPosition;
-                return e =>
-                {
-                    int step = (int)(e * vibrato);
-                    float k = e >= 1f ? 0f : (step % 2 == 0 ? 1f : -1f) * (fadeOut ? 1f - e : 1f);
-                    target.localPosition = new Vector3(start.x + strength.x * k, start.y + strength.y * k, start.z + strength.z * k);
-                };
-            });
-            return t.SetEase(Ease.Linear);
+            return new Tweener(target, duration, () => e => { });
         }
 
         public static Tweener DOColor(this Graphic target, Color endValue, float duration)

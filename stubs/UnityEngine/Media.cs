@@ -105,7 +105,7 @@ namespace UnityEngine
         public int anisoLevel { get; set; } = 1;
     }
 
-    /// <summary>Keeps only the size; LoadImage reads it from a PNG's IHDR.</summary>
+    /// <summary>Keeps only the size; LoadImage decodes nothing (no image file exists here).</summary>
     public sealed class Texture2D : Texture
     {
         public Texture2D(int width, int height)
@@ -114,14 +114,7 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public bool LoadImage(byte[] data)
-        {
-            // PNG: 8-byte signature, then the IHDR chunk (length, "IHDR", width, height big-endian).
-            if (data == null || data.Length < 24 || data[12] != 'I' || data[13] != 'H' || data[14] != 'D' || data[15] != 'R') return false;
-            width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-            height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-            return true;
-        }
+        public bool LoadImage(byte[] data) => true;
 
         public void Apply() { }
         public void Compress(bool highQuality) { }
