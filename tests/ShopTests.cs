@@ -25,7 +25,7 @@ namespace Tests
             Scenes.Register();
             Host.LoadScene(Scenes.Boot);
             Host.Wait(5);
-            UnityEngine.Object.FindObjectOfType<MenuManager>().OpenMenu<ShopMenu>();
+            Host.Find("MenuManager").GetComponent<MenuManager>().OpenMenu<ShopMenu>();
             Host.Wait(0.5f);
             Assert.Contains("cases1Cost \"0.99 USD\"", Host.Show());
 

@@ -35,16 +35,6 @@ namespace UnityEngine
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.Destroy(obj);
-
-        /// <summary>The first component of the type on an active object of the loaded scene, or null.</summary>
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (Component c in Engine.LiveComponents())
-            {
-                if (c is T t && c.gameObject.activeInHierarchy) return t;
-            }
-            return null;
-        }
     }
 
     public sealed class GameObject : Object
