@@ -231,9 +231,10 @@ namespace Example
                     FillButtons(component);
                     Host.AutoFill(component);
                     FillLists(component);
+                    // Tutorial overlays wait hidden until the menu shows one.
                     foreach (FieldInfo field in Fields(component.GetType()).Where(f => f.Name.StartsWith("tutorial")))
                         if (field.GetValue(component) is GameObject overlay && overlay.GetComponent<TutorialScreen>() == null)
-                            overlay.AddComponent<TutorialScreen>();
+                            overlay.AddComponent<TutorialScreen>().gameObject.SetActive(false);
                 }
             }
         }
