@@ -148,8 +148,12 @@ namespace Example
                     prefab.transform.Find(button).localPosition = new Vector3(0, 200, 0);
             }
             if (component is SettingsMenu)
+            {
+                // The notifications toggle belongs to the section that premium builds hide.
+                prefab.transform.Find("notificationsToggle").SetParent(prefab.transform.Find("notifications"), false);
                 foreach (Slider slider in prefab.GetComponentsInChildren<Slider>(true))
                     slider.maxValue = 10;
+            }
             if (component is TotalProgressMenu)
             {
                 StatPanel[] panels = prefab.GetComponentsInChildren<StatPanel>(true);
