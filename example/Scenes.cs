@@ -152,7 +152,11 @@ namespace Example
                 // The notifications toggle belongs to the section that premium builds hide.
                 prefab.transform.Find("notificationsToggle").SetParent(prefab.transform.Find("notifications"), false);
                 foreach (Slider slider in prefab.GetComponentsInChildren<Slider>(true))
+                {
                     slider.maxValue = 10;
+                    // Each label starts matching its slider at 0, since the menu writes it only when the value changes.
+                    prefab.transform.Find(slider.name.Replace("Slider", "PercentText")).GetComponent<Text>().text = "0%";
+                }
             }
             if (component is TotalProgressMenu)
             {
