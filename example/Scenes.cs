@@ -172,6 +172,8 @@ namespace Example
                 map.Find("offset").SetParent(map.Find("scrollMap/roomParent"), false);
                 foreach (string layer in new[] { "bgIconParent", "blickParent", "contentIconParent", "labelParent" })
                     map.Find(layer).SetParent(map.Find("scrollMap/roomParent/offset"), false);
+                // The arsenal button is part of the group hidden under Super Armor.
+                map.Find("arsenalButton").SetParent(map.Find("arsenalButtonGO"), false);
             }
             if (component is Room)
                 prefab.transform.Find("monstersCount").SetParent(prefab.transform.Find("labelsParent"), false);

@@ -60,7 +60,7 @@ namespace Tests
         public void ArsenalOpensFromTheRaidMap()
         {
             Game game = new Game();
-            game.Run("tap MapViewer(Clone)/arsenalButton/button", "wait 0.3", "show");
+            game.Run("tap MapViewer(Clone)/arsenalButtonGO/arsenalButton/button", "wait 0.3", "show");
             Assert.Equal("1/1", game.Text("currentPage"));
         }
 
