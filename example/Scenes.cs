@@ -199,6 +199,10 @@ namespace Example
                 foreach (Transform slot in menu.Cast<Transform>().Where(t => t.name.StartsWith("reward") || t.name == "takeRewardButton").ToArray())
                     slot.SetParent(menu.Find("takeRewardState"), false);
             }
+            if (component is MercenarieMenu)
+                // The upgrade button, its background and its price are the group hidden at a maxed perk.
+                foreach (string part in new[] { "upgradeButton", "buyButtonBg", "upgradeCost" })
+                    prefab.transform.Find(part).SetParent(prefab.transform.Find("upgradeButtonGroup"), false);
             if (component is RaidMenu)
             {
                 // The re-spin button and its price are offered as one group, as is the start button.

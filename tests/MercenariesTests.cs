@@ -15,8 +15,8 @@ namespace Tests
         {
             Game game = Game.RewardTakenToday().SetEncrypted<Credits>("Credits.data", "150");
             game.Run("tap mercIcons0/button", "wait 0.1", "show",
-                "tap mercIcons1/button", "tap upgradeButton", "wait 0.3", "tap MercenarieMenu(Clone)/upgradeButton",
-                "tap armorPerk/button", "tap MercenarieMenu(Clone)/upgradeButton", "wait 0.1", "show");
+                "tap mercIcons1/button", "tap upgradeButton", "wait 0.3", "tap upgradeButtonGroup/upgradeButton",
+                "tap armorPerk/button", "tap upgradeButtonGroup/upgradeButton", "wait 0.1", "show");
             Assert.DoesNotContain("mercActionsPanel", game.Shown(0));
             Assert.Equal("110", game.Text("mercHealth"));
             Assert.Equal("1", game.Text("labelText"));
