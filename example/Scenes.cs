@@ -199,6 +199,20 @@ namespace Example
                 foreach (Transform slot in menu.Cast<Transform>().Where(t => t.name.StartsWith("reward") || t.name == "takeRewardButton").ToArray())
                     slot.SetParent(menu.Find("takeRewardState"), false);
             }
+            if (component is MonsterInfoMenu)
+            {
+                // Each ability's description sits on its icon, the icons in the group hidden for a monster without
+                // abilities; the label shown instead holds its localization key, kept translated by AutoTranslate.
+                Transform menu = prefab.transform;
+                for (int i = 0; i < DefaultCount; i++)
+                {
+                    menu.Find("abilityDescs" + i).SetParent(menu.Find("abilityIcons" + i), false);
+                    menu.Find("abilityIcons" + i).SetParent(menu.Find("abilitiesGroup"), false);
+                }
+                Text noAbilities = menu.Find("monsterNoAbilities").GetComponent<Text>();
+                noAbilities.text = "ui.monster.noabilities";
+                Set(noAbilities.gameObject.AddComponent<AutoTranslate>(), "cashedText", noAbilities);
+            }
             if (component is MercenarieMenu)
                 // The upgrade button, its background and its price are the group hidden at a maxed perk.
                 foreach (string part in new[] { "upgradeButton", "buyButtonBg", "upgradeCost" })
