@@ -128,13 +128,21 @@ namespace Example
                     Child(farmButtons, "farmButton" + i).AddComponent<WorldMapLevelButton>();
             }
             Fill(prefab);
-            // Card backs wait hidden until a box is opened or a skull is reached.
+            // Card backs wait hidden until a box is opened or a skull is reached, holding no card until the code gives them one.
             foreach (ReversedCard card in prefab.GetComponentsInChildren<ReversedCard>(true))
+            {
+                UnityEngine.Object.Destroy(card.goToUnscale.gameObject);
+                card.goToUnscale = null;
                 card.gameObject.SetActive(false);
+            }
             if (component is WorldMapScreen)
                 // The skull's shine and flash too.
                 foreach (string hidden in new[] { "shine", "whitefade" })
                     prefab.transform.Find(hidden).gameObject.SetActive(false);
+            if (component is Card)
+                // The parts that only some cards show wait hidden, as Card leaves them after each use.
+                foreach (string part in new[] { "desc", "arsenalButton", "shields0", "shields1", "shields2", "bars0", "bars1", "bars2" })
+                    prefab.transform.Find(part).gameObject.SetActive(false);
             if (component is NoEnergyMenu)
                 // The free-energy button is part of the group shown while a free video is available.
                 prefab.transform.Find("freeEnergyButton").SetParent(prefab.transform.Find("freeEnergyGroup"), false);
@@ -143,6 +151,8 @@ namespace Example
                 // Both texts hold their localization keys, which the menu translates.
                 prefab.transform.Find("openGoldboxTip").GetComponent<Text>().text = "ui.goldbox.opentip";
                 prefab.transform.Find("getGoldboxCaption").GetComponent<Text>().text = "ui.goldbox.getmore";
+                // The caption is part of the button that premium builds hide.
+                prefab.transform.Find("getGoldboxCaption").SetParent(prefab.transform.Find("getGoldboxesButton"), false);
                 // The buttons sit off the box's area, where any press counts as a drag of the box.
                 foreach (string button in new[] { "backButton", "altBackButton", "getGoldboxesButton" })
                     prefab.transform.Find(button).localPosition = new Vector3(0, 200, 0);
