@@ -1,5 +1,6 @@
 // The start's scenes: what the game's two scene files and its prefabs would hold. Missing art is a blank
-// placeholder sprite, named as the code asks; missing sounds are silent one-second clips.
+// placeholder sprite, named as the code asks; missing sounds are silent: clips in the code's lists last five
+// minutes for music tracks and one second for other sounds, and a lone clip field stays empty.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -223,6 +224,9 @@ namespace Example
                 noAbilities.text = "ui.monster.noabilities";
                 Set(noAbilities.gameObject.AddComponent<AutoTranslate>(), "cashedText", noAbilities);
             }
+            if (component is SecondLifeMenu)
+                // The countdown shows its first digit before the menu's first step.
+                prefab.transform.Find("digitImg").GetComponent<Image>().sprite = Placeholder("digit_9");
             if (component is MercenarieMenu)
                 // The upgrade button, its background and its price are the group hidden at a maxed perk.
                 foreach (string part in new[] { "upgradeButton", "buyButtonBg", "upgradeCost" })
@@ -329,13 +333,15 @@ namespace Example
         {
             if (placeholderArt.Count > 0)
                 return placeholderArt;
-            var names = new List<string> { "icon_case", "credits3", "icon_health", "icon_credits", "icon_goldbox", "icon_damage" };
+            var names = new List<string> { "icon_case", "credits3", "icon_health", "icon_credits", "icon_goldbox", "icon_damage",
+                "card_gold" };
             var members = typeof(GameManager).Assembly.GetTypes().Where(t => t.IsEnum)
                 .SelectMany(t => Enum.GetNames(t)).Select(n => n.ToLower()).Distinct().ToList();
             foreach (string m in members)
             {
-                names.AddRange(new[] { m, "unit_" + m, "item_" + m, "icon_ammo_" + m, "icon_ability_" + m, "perk_" + m + "1",
-                    "lang_" + m + "_icon", "gameover_" + m, "label_continue_" + m });
+                names.AddRange(new[] { m, "unit_" + m, "unit_" + m + "_locked", "item_" + m, "card_" + m, "icon_ammo_" + m,
+                    "icon_ability_" + m, "perk_" + m + "1", "perk_" + m + "2", "lang_" + m + "_icon", "gameover_" + m,
+                    "label_continue_" + m, "label_crit_" + m, "label_miss_" + m, "level_complete_" + m });
                 for (int i = 0; i <= 10; i++)
                     names.Add("unit_" + m + i);
             }

@@ -35,7 +35,7 @@ namespace Tests
                 "tap showSellButton", "tap sellButton", "wait 0.3",
                 "tap MercenarieMenu(Clone)/arsenalButton/button", "tap mercActionsPanel/arsenalButton/button", "wait 0.3", "show");
             Assert.Equal("2/2", game.Text("currentPage", game.Shown(0)));
-            Assert.Matches("middleCard\\s+cover\\s+mainImage \\[sprite:pistol1\\]", game.Shown(0));
+            Assert.Matches("middleCard\\s+cover \\[sprite:card_weapon\\]\\s+mainImage \\[sprite:pistol1\\]", game.Shown(0));
             Assert.False(game.Shows("ArsenalMenu(Clone)"), game.Output);
             Assert.Equal("999", game.Text("ammoCount"));
             Assert.Equal("100", game.GetDecrypted<Credits>("Credits.data"));
