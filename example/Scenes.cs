@@ -273,6 +273,13 @@ namespace Example
                     FillButtons(component);
                     Host.AutoFill(component);
                     FillLists(component);
+                    if (component is TutorialScreen)
+                    {
+                        // The overlay's words hold their localization key, kept translated by AutoTranslate.
+                        Text description = (Text)Fields(typeof(TutorialScreen)).First(f => f.Name == "Description").GetValue(component);
+                        description.text = "ui.tutorial." + component.name.Substring("tutorial".Length).ToLower();
+                        description.gameObject.AddComponent<AutoTranslate>();
+                    }
                     // Tutorial overlays wait hidden until the menu shows one.
                     foreach (FieldInfo field in Fields(component.GetType()).Where(f => f.Name.StartsWith("tutorial")))
                         if (field.GetValue(component) is GameObject overlay && overlay.GetComponent<TutorialScreen>() == null)
