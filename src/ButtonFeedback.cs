@@ -31,6 +31,12 @@ namespace DeadShell
             feedbackSeq.Append(transform.DOScale(1.0f, 0.05f));
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            feedbackSeq.Kill();
+        }
+
         public override void OnPointerDown(PointerEventData eventData)
         {
             base.OnPointerDown(eventData);

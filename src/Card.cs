@@ -292,8 +292,9 @@ namespace DeadShell
             {
                 if (button != null)
                 {
-                    // The listener is added on each enable and removed on click, so each showing
-                    // accepts one click.
+                    // The listener is added on each enable and removed on click or before the next
+                    // add, so each showing accepts one click.
+                    button.onClick.RemoveListener(OnButtonClicked);
                     button.onClick.AddListener(OnButtonClicked);
                 }
             }
@@ -314,6 +315,7 @@ namespace DeadShell
         {
             // Hides and resets everything Init may have turned on, so the next Init starts from a
             // bare card.
+            etoLetit = false;
             arsenalButton.gameObject.SetActive(false);
             if (desc != null)
             {

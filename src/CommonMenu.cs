@@ -45,6 +45,12 @@ namespace DeadShell
             openFeedbackSeq.Append(window.transform.DOScale(1.0f, 0.095f));
         }
 
+        protected virtual void OnDestroy()
+        {
+            // Auto-kill is off, so the sequence is killed with the menu.
+            openFeedbackSeq.Kill();
+        }
+
         protected virtual void OnEnable()
         {
             if (animatedFade)

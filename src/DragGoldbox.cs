@@ -62,6 +62,7 @@ namespace DeadShell
                             yield return null;
                         }
 
+                        IsSwiping = false;
                         continue;
                     }
 
@@ -83,8 +84,6 @@ namespace DeadShell
                         OnDragEnded();
                     }
 
-                    // IsSwiping stays true while a press outside the rect is being waited out,
-                    // because continue skips this reset.
                     IsSwiping = false;
                 }
                 yield return null;

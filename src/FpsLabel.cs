@@ -41,8 +41,8 @@ namespace DeadShell
                     // 57.7.
                     CurrentFPS = (Time.frameCount - frames) / (Time.unscaledTime - lastCountTime);
                     fpsTextLabel.text = CurrentFPS.ToString(fps_format, System.Globalization.CultureInfo.InvariantCulture);
-                    // 30 or more shows green, above 10 shows red, and 10 or less shows yellow.
-                    fpsTextLabel.color = CurrentFPS >= 30 ? Color.green : CurrentFPS > 10 ? Color.red : Color.yellow;
+                    // 30 or more shows green, above 10 shows yellow, and 10 or less shows red.
+                    fpsTextLabel.color = CurrentFPS >= 30 ? Color.green : CurrentFPS > 10 ? Color.yellow : Color.red;
                     lastCountTime = Time.unscaledTime;
                     frames = Time.frameCount;
                 }

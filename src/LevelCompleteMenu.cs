@@ -128,7 +128,7 @@ namespace DeadShell
             yield return ProcessShowFade(startMenuSprite);
             shine.color = new Color(1, 1, 1, 0);
             shine.DOFade(1f, 0.9f);
-            shine.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            shine.transform.localRotation = new Quaternion(0, 0, 0, 1);
             shineTweener = shine.transform.DOLocalRotate(new Vector3(0.0f, 0.0f, 180), 3.8f).SetEase(Ease.Linear).SetLoops(-1, LoopType.Restart)
                 .OnKill(() => {
                     shineTweener = null;
@@ -176,7 +176,7 @@ namespace DeadShell
                 if (tutorialGoldboxes)
                     chosenItem = IngameItem.ItType.Goldbox;
                 else
-                    chosenItem = UnityEngine.Random.Range(0, 100) > goldboxChance ? Singleton<Items>.Instance.GetRandomItem(false).Type : raidData.IsFarm ? Singleton<GlobalParamsManager>.Instance.FarmWinRewardItemId : IngameItem.ItType.Goldbox;
+                    chosenItem = UnityEngine.Random.Range(0, 100) >= goldboxChance ? Singleton<Items>.Instance.GetRandomItem(false).Type : raidData.IsFarm ? Singleton<GlobalParamsManager>.Instance.FarmWinRewardItemId : IngameItem.ItType.Goldbox;
                 generatedItems.Add(chosenItem);
                 string[] forceSpin = null;
                 if(raidData.IsFarm)

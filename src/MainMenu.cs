@@ -94,8 +94,9 @@ namespace DeadShell
             }
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             GlobalInventory.Instance.OnGoldBoxesChanged -= OnGoldBoxesChanged;
             SocialManager.Instance.OnArticlesInitializated -= OnArticlesInit;
         }

@@ -34,17 +34,20 @@ namespace DeadShell
                 return null;
             }
 
+            if (openedMenus.ContainsKey(menuType))
+            {
+                Debug.Log("MenuMananger eror: Cannot open menu, type '" + menuType + "' already opened.");
+                return null;
+            }
+
             CommonMenu newMenu = Instantiate(menuPrefab);   // выделяем префаб в отдельный эксземпляр
             newMenu.transform.SetParent(menuRoot, false);   // делаем приаттаченный префаб дочерним к объекту MainCanvas
             newMenu.transform.SetAsLastSibling();   // меняем порядок отображения - меню на переднем плане, остальное сзади
 
-            // Opening a type that is already open throws here, after the instance has already been
-            // created.
             openedMenus.Add(menuType, newMenu);   // добавляем новый объект в словарь уже открытых меню
             newMenu.Init(this, blackboard);     // инициализируем новый объект и заносим его в словарь уже открытых меню
 
-            // Subscribers receive the prefab, while MenuClosed gets the live instance.
-            MenuOpened(menuPrefab);
+            MenuOpened(newMenu);
 
             return newMenu;
         }

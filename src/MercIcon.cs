@@ -98,6 +98,16 @@ namespace DeadShell
 			labelSeq.Insert(0.4f, label.DOFade(0f, 0.4f));
 		}
 
+		private void OnDestroy()
+		{
+			// The shine loops forever and the label sequence is never auto-killed, so both go with
+			// the icon.
+			if (shineTweener != null)
+				shineTweener.Kill();
+			if (labelSeq != null)
+				labelSeq.Kill();
+		}
+
 		private void OnButtonClicked()
 		{
 			// Blocks re-entry while ProcessAnimate runs, so the animation cannot restart mid-play.

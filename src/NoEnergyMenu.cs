@@ -37,8 +37,9 @@ namespace DeadShell
             InitFreeEnergyGroup();
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             ShopHandler.Instance.OnProductPurchased -= OnProductPurchased;
             RewardedVideo.Ended -= OnRewardedVideoEnded;
         }

@@ -57,8 +57,9 @@ namespace DeadShell
 			arsenalButton.gameObject.SetActive(false);
 		}
 
-		private void OnDestroy()
+		protected override void OnDestroy()
 		{
+			base.OnDestroy();
 			// Mirrors the subscription in Start so the inventory singleton stops calling into a
 			// destroyed menu.
 			GlobalInventory.Instance.OnGoldBoxesChanged -= OnGoldBoxesChanged;
@@ -185,7 +186,7 @@ namespace DeadShell
 			shine.gameObject.SetActive(true);
 			shine.color = new Color(1f, 1f, 1f, 0f);
 			shine.DOFade(1f, .9f);
-			shine.transform.localRotation = new Quaternion(0f, 0f, 0f, 0f);
+			shine.transform.localRotation = new Quaternion(0f, 0f, 0f, 1f);
 			// Loops forever, so the reference is kept to kill it at the end of the opening.
 			Tweener rotateTweener = shine.transform.DOLocalRotate(new Vector3(0f, 0f, 180f), 3.8f).SetEase(Ease.Linear).SetLoops(-1);
 			yield return new WaitForSeconds(.3f);
@@ -294,7 +295,9 @@ namespace DeadShell
 
 		private void OnBackButtonClicked()
 		{
-			menuManager.CloseMenu<OpenGoldboxMenu>();
+			// Only while the box is idle, so an opening or snap-back cannot be abandoned halfway.
+			if (canMoveGoldbox)
+				menuManager.CloseMenu<OpenGoldboxMenu>();
 		}
 
 		/// <summary>

@@ -23,8 +23,9 @@ namespace DeadShell
         private void OnEnable()
         {
             scalablePart.transform.localScale = new Vector3(1f, 1f, 1f);
-            // Re-added on every enable and removed on the first click, so each activation flips
-            // the card at most once.
+            // Re-added on every enable and removed on the first click or before the next add, so
+            // each activation flips the card at most once.
+            button.onClick.RemoveListener(OnButtonClicked);
             button.onClick.AddListener(OnButtonClicked);
         }
 

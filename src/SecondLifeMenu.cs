@@ -45,8 +45,9 @@ namespace DeadShell
             StartCoroutine(ProcessTimer());
         }
 
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             RewardedVideo.Ended -= OnRewardedVideoEnded;
         }
 

@@ -191,8 +191,9 @@ namespace DeadShell
             }
         }
         
-        private void OnDestroy()
+        protected override void OnDestroy()
         {
+            base.OnDestroy();
             Singleton<Spaceship>.Instance.OnNextLevelGained -= OnSpaceshipLevelGained;
             GameManager.Updated -= OnUpdate;
         }

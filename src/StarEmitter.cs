@@ -38,6 +38,8 @@ namespace DeadShell
                 activeStar.sprite = stars[current++];
                 if (current == stars.Count)
                 {
+                    // The last sprite is shown for its frame too before the star hides.
+                    yield return new WaitForSeconds(0.05f);
                     ChangeStarPosToRandom();
                     current = 0;
                     activeStar.gameObject.SetActive(false);

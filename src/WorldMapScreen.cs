@@ -445,7 +445,7 @@ namespace DeadShell
 					newCurrentRaidId++;
 				}
 				int raidIndex = section + 1;
-				buttons[i].Init(raidIndex, currentRaidId);
+				buttons[i].Init(raidId, currentRaidId);
 			}
 			for (int i = 0; i < farmButtonsParent.childCount; i++)
 			{
@@ -480,7 +480,7 @@ namespace DeadShell
 			shine.gameObject.SetActive(true);
 			shine.color = new Color(1F, 1F, 1F, 0F);
 			shine.DOFade (1, 0.9F);
-			shine.transform.localRotation = new Quaternion (0F, 0F, 0F, 0F);
+			shine.transform.localRotation = new Quaternion (0F, 0F, 0F, 1F);
 
 			Tweener rotateTweener = shine.transform.DOLocalRotate (new Vector3 (0F, 0F, 180F), 3.8F).SetEase (Ease.Linear).SetLoops (-1, LoopType.Restart);
 

@@ -43,7 +43,7 @@ namespace Tests
         public void OpeningTheLastGoldBoxFillsTheInventoryAndLocksTheBox()
         {
             Game game = Game.RewardTakenToday().SetEncrypted<GlobalInventory>("GlobalInventory.data1", "1");
-            game.Run("tap shopButton", "wait 0.5", "drag activeGoldbox 0 100", "wait 1",
+            game.Run("tap shopButton", "wait 0.5", "drag activeGoldbox 0 100", "tap altBackButton", "wait 1",
                 "tap reversedCards0/button", "tap reversedCards1/button", "tap reversedCards2/button", "wait 0.5",
                 "tap Card(Clone)/button", "wait 1.9", "tap Card(Clone)/button", "wait 1.9", "tap Card(Clone)/button", "wait 2.4",
                 "show");
