@@ -155,7 +155,8 @@ namespace DeadShell
             if (!IsAchievReached(ach))
             {
                 // сохраняем дробные части, но округляем до целых только при отправке в социальную сеть
-                achievRealProgress[(int)ach] = Mathf.Clamp(achievRealProgress[(int)ach] + val, 0, 100);
+                // Rounded to thousandths, so 1000 kills at 0.1 reach 100 and not a float sum just below it.
+                achievRealProgress[(int)ach] = Mathf.Clamp((float)System.Math.Round(achievRealProgress[(int)ach] + val, 3), 0, 100);
                 Save();
                 return true;
             }

@@ -50,9 +50,9 @@ namespace DeadShell
 				else if (i != 0 && (levelNum >= levelDifficulty[i-1].LevelNum) && (levelNum < levelDifficulty[i].LevelNum))
 					return levelDifficulty [i-1].DamageModifier;
 			}
-			// Levels at or beyond the last row's level match no branch and yield 0, which makes
-			// ModifiedDamage return 0.
-			return 0;
+			// Levels at or beyond the last row's level match no branch and get the last row; only
+			// an empty table yields 0.
+			return levelDifficulty.Count > 0 ? levelDifficulty [levelDifficulty.Count - 1].DamageModifier : 0;
 		}
 		/// <summary>
 		/// Modifieds health in accordance to level
@@ -69,14 +69,14 @@ namespace DeadShell
 		/// <returns>The health modifier.</returns>
 		/// <param name="levelNum">Level number.</param>
 		public int GetHealthModifier(int levelNum){
-			// Same step lookup as GetDamageModifier; levels past the last row also return 0 here.
+			// Same step lookup as GetDamageModifier; levels past the last row also get the last row here.
 			for (int i = 0; i < levelDifficulty.Count; i++) {
 				if (i == 0 && levelNum <= levelDifficulty [i].LevelNum)
 					return levelDifficulty [i].HealthModifier;
 				else if (i != 0 && (levelNum >= levelDifficulty[i-1].LevelNum) && (levelNum < levelDifficulty[i].LevelNum))
 					return levelDifficulty [i-1].HealthModifier;
 			}
-			return 0;
+			return levelDifficulty.Count > 0 ? levelDifficulty [levelDifficulty.Count - 1].HealthModifier : 0;
 		}
 
 		public void InitTableKey (string key)

@@ -81,7 +81,7 @@ namespace DeadShell
 				if (Energy == MaxEnergy)
 					lastGainEnergyTime = DateTime.Now;
 				Save();
-				OnEnergySpend();
+				OnEnergyAdded();
 			}
 		}
 

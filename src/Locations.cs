@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using UnityEngine;
@@ -113,28 +114,28 @@ namespace DeadShell {
             string[] parts = parsed[10].Split(' ');
             // Each cell is space-separated "name weight" pairs, e.g. "Box 0.5 Barrel 0.25" gives
             // (0.5,"Box"),(0.25,"Barrel"). An odd token count, including an empty cell, throws on
-            // parts[j + 1]. Weights use the current culture's number format.
+            // parts[j + 1]. Weights have a dot for decimals, whatever the culture.
             for (int j = 0; j < parts.Length; j += 2) {
-                content.Add(new Pair<float, string>(Convert.ToSingle(parts[j + 1]), parts[j]));
+                content.Add(new Pair<float, string>(Convert.ToSingle(parts[j + 1], CultureInfo.InvariantCulture), parts[j]));
             }
 
             //param12
             parts = parsed[11].Split(' ');
             for (int j = 0; j < parts.Length; j += 2) {
                 // Enum.Parse is case-sensitive, and unknown names throw ArgumentException.
-                ItemsFactory.Add(new Pair<float, IngameItem.ItType>(Convert.ToSingle(parts[j + 1]), (IngameItem.ItType)Enum.Parse(typeof(IngameItem.ItType), parts[j])));
+                ItemsFactory.Add(new Pair<float, IngameItem.ItType>(Convert.ToSingle(parts[j + 1], CultureInfo.InvariantCulture), (IngameItem.ItType)Enum.Parse(typeof(IngameItem.ItType), parts[j])));
             }
 
             //param13
             parts = parsed[12].Split(' ');
             for (int j = 0; j < parts.Length; j += 2) {
-                ItemsWorldshop.Add(new Pair<float, IngameItem.ItType>(Convert.ToSingle(parts[j + 1]), (IngameItem.ItType)Enum.Parse(typeof(IngameItem.ItType), parts[j])));
+                ItemsWorldshop.Add(new Pair<float, IngameItem.ItType>(Convert.ToSingle(parts[j + 1], CultureInfo.InvariantCulture), (IngameItem.ItType)Enum.Parse(typeof(IngameItem.ItType), parts[j])));
             }
 
             //param14
             parts = parsed[13].Split(' ');
             for (int j = 0; j < parts.Length; j += 2) {
-                Events.Add(new Pair<float, MapEvent>(Convert.ToSingle(parts[j + 1]), (MapEvent)Enum.Parse(typeof(MapEvent), parts[j])));
+                Events.Add(new Pair<float, MapEvent>(Convert.ToSingle(parts[j + 1], CultureInfo.InvariantCulture), (MapEvent)Enum.Parse(typeof(MapEvent), parts[j])));
             }
             Location loc = new Location(id, minLv, maxLv, enterCost, monsterMinCount, sizeX, sizeY, respawn);
             loc.InitContent(content);

@@ -532,15 +532,13 @@ namespace DeadShell
         }
 
         /// <summary>
-        /// Sets the live volumes to 0, then writes the saved values back to PlayerPrefs so the
-        /// muted state is not kept. If nothing was saved, -10 gets stored.
+        /// Sets both volumes to 0, so sounds and tracks started while muted play silent too, until
+        /// RestoreMusicSoundVolume brings back the values SaveMusicSoundVolume kept.
         /// </summary>
         public void SetMusicSoundVolumeTo0()
         {
             MusicVolume = 0f;
             SoundVolume = 0f;
-            PlayerPrefs.SetFloat(MusicVolumeKey, musicVolume__);
-            PlayerPrefs.SetFloat(SoundVolumeKey, soundVolume__);
         }
     }
 }

@@ -42,8 +42,8 @@ namespace DeadShell
                 videoPurchased = PlayerPrefs.GetInt(videoPurchasedKey);
             }
 
-            // Reset happens only at construction; a window that expires while this object lives is
-            // covered by the same test in FreeVideoAvailable.
+            // A window that expires while this object lives is covered by the same test in
+            // FreeVideoAvailable and Purchase.
             if ((DateTime.Now - this.lastFreeVideoPurchased).TotalHours >= 24)
             {
                 videoPurchased = 0;
@@ -73,6 +73,9 @@ namespace DeadShell
                 return;
             }
             
+            // A window that expired while this object lived starts a fresh allowance.
+            if ((DateTime.Now - lastFreeVideoPurchased).TotalHours >= 24)
+                videoPurchased = 0;
             // Each purchase moves the window start to now, so the 24 hours run from the latest
             // video, not the first.
             lastFreeVideoPurchased = DateTime.Now;

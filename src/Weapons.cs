@@ -60,9 +60,8 @@ namespace DeadShell
             Int32 sellPrice = Convert.ToInt32(parsed[4]);
             Int32 minDamage = Convert.ToInt32(parsed[5]);
             Int32 maxDamage = Convert.ToInt32(parsed[6]);
-            // A decimal comma becomes a dot, so "0,75" reads as 0.75 under a culture that uses dot
-            // decimals.
-            Single accuracy = Convert.ToSingle(parsed[7].Replace(",", "."));
+            // A decimal comma becomes a dot, so "0,75" reads as 0.75 whatever the culture.
+            Single accuracy = Convert.ToSingle(parsed[7].Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
             Int32 magSize = Convert.ToInt32(parsed[8]);
          
             Weapon result = new Weapon(type, ammo, coverType, buyPrice, sellPrice, minDamage, maxDamage, accuracy, magSize);

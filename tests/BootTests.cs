@@ -8,9 +8,11 @@ namespace Tests
         [Fact]
         public void ReturningPlayerBootsToTheMainMenu()
         {
-            Game game = Game.Returning();
+            // A save from before data version 2 has its old notifications, ids 1 to 3, cancelled.
+            Game game = Game.Returning().Set("NotificationManager.lastNotificationId", 4);
             game.Run("show");
             Assert.True(game.Shows("MainMenu(Clone)"), game.Output);
+            Assert.Contains("cancelled 1\n[Notification] cancelled 2\n[Notification] cancelled 3\n", game.Output.Replace("\r", ""));
         }
 
         [Fact]

@@ -40,8 +40,8 @@ namespace DeadShell.Notifications.NotificationProviders
         #region Fields
 
         /// <summary>
-        /// Counter starts at 0 in every new instance, while the stored list survives restarts. Ids
-        /// can therefore repeat across sessions until the list is cleared.
+        /// Counter starts at 0 in every new instance, while the stored list survives restarts; the
+        /// next id skips those still in the list.
         /// </summary>
         private Int32 lastNotificationId;
         private readonly Color color = new Color32(023, 032, 042, 001);
@@ -120,8 +120,10 @@ namespace DeadShell.Notifications.NotificationProviders
         {
             this.lastNotificationId++;
             var notifications = GetSavedNotifications();
-            // The id is written to the list once. Reusing an id after a restart does not duplicate
-            // it.
+            // Ids still recorded from an earlier session are skipped, so a pending one is not overwritten.
+            while (notifications.Contains(this.lastNotificationId))
+                this.lastNotificationId++;
+            // The id is written to the list once.
             if (!notifications.Contains(this.lastNotificationId))
             {
                 notifications.Add(this.lastNotificationId);
