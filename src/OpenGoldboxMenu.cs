@@ -130,14 +130,10 @@ namespace DeadShell
 
 		private void Update()
 		{
+			// Escape goes through the back button's handler, which closes only while the box is idle.
 			if (Input.GetKeyDown(KeyCode.Escape))
 			{
-				// Escape closes the menu only while the box is idle, so an opening or snap-back
-				// cannot be abandoned halfway.
-				if (canMoveGoldbox == true)
-				{
-					OnBackButtonClicked();
-				}
+				OnBackButtonClicked();
 			}
 		}
 		#region Coroutines

@@ -444,7 +444,6 @@ namespace DeadShell
 					raidId = newCurrentRaidId;
 					newCurrentRaidId++;
 				}
-				int raidIndex = section + 1;
 				buttons[i].Init(raidId, currentRaidId);
 			}
 			for (int i = 0; i < farmButtonsParent.childCount; i++)

@@ -123,13 +123,9 @@ namespace DeadShell.Notifications.NotificationProviders
             // Ids still recorded from an earlier session are skipped, so a pending one is not overwritten.
             while (notifications.Contains(this.lastNotificationId))
                 this.lastNotificationId++;
-            // The id is written to the list once.
-            if (!notifications.Contains(this.lastNotificationId))
-            {
-                notifications.Add(this.lastNotificationId);
-                PlayerPrefs.SetString(savedNotifPrefsKey,
-                    JsonUtility.ToJson(new SavedNotificationList { Notifications = notifications }));
-            }
+            notifications.Add(this.lastNotificationId);
+            PlayerPrefs.SetString(savedNotifPrefsKey,
+                JsonUtility.ToJson(new SavedNotificationList { Notifications = notifications }));
         }
 
         /// <summary>
