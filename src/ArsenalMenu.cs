@@ -111,7 +111,7 @@ namespace DeadShell
             // Only the first non-axe weapon of the mercenary is shown as equipped; any further
             // ones are also put back into the shared inventory.
             var mercWeapons = Singleton<GlobalInventory>.Instance.GetAllWeapons(currentMercenarie.Type).ToList();
-            bool isBredyFixed = false;
+            bool equippedWeaponFound = false;
             foreach (var weapon in mercWeapons)
             {
                 if (Weapon.IsAxe(weapon))
@@ -119,14 +119,14 @@ namespace DeadShell
                     continue;
                 }
                 
-                if (isBredyFixed)
+                if (equippedWeaponFound)
                 {
                     Singleton<GlobalInventory>.Instance.RemoveWeapon(currentMercenarie.Type, weapon);
                     Singleton<GlobalInventory>.Instance.AddWeapon(weapon);
                 }
                 else
                 {
-                    isBredyFixed = true;
+                    equippedWeaponFound = true;
                     weapons.Add(new Pair<int, Weapon.WpType>(counter, weapon));
                     equipedWeaponId = counter++;
                 }

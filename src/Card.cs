@@ -77,8 +77,8 @@ namespace DeadShell
 
         private Monster.MnType monsterType;
         private Weapon.WpType weaponType;
-        private bool etoLetit = false;
-        private int skoka;
+        private bool rewardOnClick = false;
+        private int rewardAmount;
         public bool nado = false;
         private IngameItem ammoBox;
 
@@ -131,9 +131,9 @@ namespace DeadShell
         }
 
         /// <summary>
-        /// letit marks an ammo item for pickup on click; non-ammo items ignore it.
+        /// withReward marks an ammo item for pickup on click; non-ammo items ignore it.
         /// </summary>
-        public void Init(IngameItem item, bool letit = false)
+        public void Init(IngameItem item, bool withReward = false)
         {
             caption.text = Singleton<LocalizationManager>.Instance.Get("item." + item.Type.ToString().ToLower());
             mainImage.sprite = itemSpriteHolder.GetSprite("item_" + item.Type.ToString().ToLower());
@@ -150,12 +150,12 @@ namespace DeadShell
             {
                 bars[0].gameObject.SetActive(true);
                 bars[0].Init("icon_ammo_" + item.GetAmmoType().ToString().ToLower(), Singleton<Items>.Instance.GetAmmoValue(item.Type).ToString(), new Color(1,1,1,1));
-                if (letit)
+                if (withReward)
                 {
-                    etoLetit = true;
-                    // nado makes setNado show the arsenal button for this box.
+                    rewardOnClick = true;
+                    // nado makes ShowArsenalButtonIfNeeded show the arsenal button for this box.
                     nado = true;
-                    skoka = Singleton<Items>.Instance.GetAmmoValue(item.Type);
+                    rewardAmount = Singleton<Items>.Instance.GetAmmoValue(item.Type);
                     ammoBox = item;
                 }
             }
@@ -187,14 +187,14 @@ namespace DeadShell
         }
 
         /// <summary>
-        /// letit makes a click add the value to the player's credits before the card leaves.
+        /// withReward makes a click add the value to the player's credits before the card leaves.
         /// </summary>
-        public void Init(int value, bool letit = false)
+        public void Init(int value, bool withReward = false)
         {
-            if (letit)
+            if (withReward)
             {
-                etoLetit = true;
-                skoka = value;
+                rewardOnClick = true;
+                rewardAmount = value;
             }
             
             mainImage.sprite = itemSpriteHolder.GetSprite("credits3");
@@ -300,7 +300,7 @@ namespace DeadShell
             }
         }
 
-        public void setNado()
+        public void ShowArsenalButtonIfNeeded()
         {
             if (nado)
             {
@@ -315,7 +315,7 @@ namespace DeadShell
         {
             // Hides and resets everything Init may have turned on, so the next Init starts from a
             // bare card.
-            etoLetit = false;
+            rewardOnClick = false;
             arsenalButton.gameObject.SetActive(false);
             if (desc != null)
             {
@@ -350,10 +350,10 @@ namespace DeadShell
                 button.onClick.RemoveListener(OnButtonClicked);
             }
             SoundFeedback();
-            if (etoLetit)
+            if (rewardOnClick)
             {
                 // Cleared so the reward is granted once, even if the card is enabled again.
-                etoLetit = false;
+                rewardOnClick = false;
                 StartCoroutine(ProcessOnButtonClicked());
                 return;
             }
@@ -367,10 +367,10 @@ namespace DeadShell
         private IEnumerator ProcessOnButtonClicked()
         {
             // Any card that is not Credits is treated as an ammo box here, so ammoBox must be set;
-            // only Init(IngameItem) with letit sets it.
+            // only Init(IngameItem) with withReward sets it.
             if (CardType == CdType.Credits)
             {
-                Singleton<Credits>.Instance.Value += skoka;
+                Singleton<Credits>.Instance.Value += rewardAmount;
                 float finalX = bars[0].gameObject.transform.localPosition.x + bars[0].getIconX();
                 // Flying icons start from the bar's icon position, shifted 45 units down.
                 float finalY = bars[0].gameObject.transform.localPosition.y + bars[0].getIconY() - 45;
@@ -380,13 +380,13 @@ namespace DeadShell
             }
             else
             {
-                Singleton<GlobalInventory>.Instance.AddAmmo(ammoBox.GetAmmoType(), skoka);
+                Singleton<GlobalInventory>.Instance.AddAmmo(ammoBox.GetAmmoType(), rewardAmount);
                 // Passes the new inventory total, so the counter tweens up from the value it
                 // currently shows.
-                arsenalButton.OnAmmoCntChanged(Singleton<GlobalInventory>.Instance.GetAmmo(ammoBox.GetAmmoType()),skoka);
+                arsenalButton.OnAmmoCntChanged(Singleton<GlobalInventory>.Instance.GetAmmo(ammoBox.GetAmmoType()),rewardAmount);
                 float finalX = bars[0].gameObject.transform.localPosition.x + bars[0].getIconX();
                 float finalY = bars[0].gameObject.transform.localPosition.y + bars[0].getIconY() - 45;
-                flyingObjsManager.SpawnAmmos(skoka, finalX, finalY, ammoBox.GetAmmoType());
+                flyingObjsManager.SpawnAmmos(rewardAmount, finalX, finalY, ammoBox.GetAmmoType());
                 yield return new WaitForSeconds(1.0f);
             }
             transform.DOLocalMoveX(-150, 0.25f).OnComplete(() => gameObject.SetActive(false));

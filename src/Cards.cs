@@ -95,19 +95,19 @@ namespace DeadShell
 
 		public void ParseLine(string[] parsed, string currentHeader)
 		{
-			// The columns are type, amount, rarity and id. A rarity other than exactly "Rare" or
+			// The columns are type, drop chance, rarity and id. A rarity other than exactly "Rare" or
 			// "Common" drops the row.
 			string cardType = parsed[0];
-			int amount = System.Convert.ToInt32(parsed[1]);
+			int dropChance = System.Convert.ToInt32(parsed[1]);
 			string rarity = parsed[2];
 			string id = parsed[3];
 			if(rarity == "Rare")
 			{
-				RareCards.Add(new CardInfo(cardType, amount, id));
+				RareCards.Add(new CardInfo(cardType, dropChance, id));
 			}
 			if(rarity == "Common")
 			{
-				CommonCards.Add(new CardInfo(cardType, amount, id));
+				CommonCards.Add(new CardInfo(cardType, dropChance, id));
 			}
 		}
 

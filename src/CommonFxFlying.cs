@@ -62,11 +62,11 @@ namespace DeadShell
         /// </summary>
         private IEnumerator ProcessFlyingLoop(float flyingTime, Vector3 start, Vector3 middle, Vector3 end, float step)
         {
-            float elapsedTime = 0;
-            while (elapsedTime <= 1f)
+            float t = 0;
+            while (t <= 1f)
             {
-                transform.localPosition = GetPoint(start, middle, end, elapsedTime);
-                elapsedTime += step;
+                transform.localPosition = GetPoint(start, middle, end, t);
+                t += step;
                 float waitTime = flyingTime * step;
                 var startTime = System.DateTime.Now;
                 // Waiting is measured with the system clock rather than Time, so it ignores

@@ -116,25 +116,25 @@ namespace DeadShell
 			int secondsPassed = (int)(DateTime.Now - lastGainEnergyTime).TotalSeconds;
 			// Time left for the unit in progress plus full intervals for the rest: energy 4, 300 s
 			// passed gives 1500 * 1 + 1200 = 2700.
-			int energyToLeft = MaxEnergy - (Energy + 1);
-			return SecondsInterval * energyToLeft + (SecondsInterval - secondsPassed);
+			int fullIntervalsLeft = MaxEnergy - (Energy + 1);
+			return SecondsInterval * fullIntervalsLeft + (SecondsInterval - secondsPassed);
 		}
 		private void UpdateTimer()
 		{
-			int secondsLeft = 0;
+			int elapsedSeconds = 0;
 
 			if (Energy != MaxEnergy)
 			{
-				// Reports seconds elapsed toward the next unit, not seconds remaining.
+				// Reports seconds elapsed toward the next unit.
 				int secondsPassed = (int)(DateTime.Now - lastGainEnergyTime).TotalSeconds;
 
 				if (secondsPassed >= SecondsInterval)
 					secondsPassed = secondsPassed % SecondsInterval;
 
-				secondsLeft = secondsPassed;
+				elapsedSeconds = secondsPassed;
 			}
 			
-			OnTimerUpdated(secondsLeft);
+			OnTimerUpdated(elapsedSeconds);
 		}
 	}
 }

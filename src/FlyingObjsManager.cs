@@ -20,7 +20,7 @@ namespace DeadShell
         /// <summary>
         /// Only credits, items and ammo are stopped; flying text is left to finish on its own.
         /// </summary>
-        public void delAllFlyind()
+        public void StopAllFlying()
         {
             foreach (FxFlyingCredits flyingobj in flyingCredits)
             {
@@ -113,46 +113,46 @@ namespace DeadShell
             SpawnCredits(new Vector3(finalX, finalY), 0);
         }
 
-        public void SpawnAmmo(Vector3 startPosition, IngameItem.AmmoType itType)
+        public void SpawnAmmo(Vector3 startPosition, IngameItem.AmmoType ammoType)
         {
             foreach (FxFlyingAmmo flyingobj in flyingAmmo)
             {
                 if (!flyingobj.IsUsing)
                 {
                     flyingobj.gameObject.SetActive(true);
-                    flyingobj.Init(startPosition, itType);
+                    flyingobj.Init(startPosition, ammoType);
                     break;
                 }
             }
         }
 
         /// <summary>
-        /// Spawns min(vsego, 5) ammo icons, and always at least one, even when vsego is 0 or
+        /// Spawns min(ammoCount, 5) ammo icons, and always at least one, even when ammoCount is 0 or
         /// negative.
         /// </summary>
-        public void SpawnAmmos(int vsego, float finalX, float finalY, IngameItem.AmmoType itType)
+        public void SpawnAmmos(int ammoCount, float finalX, float finalY, IngameItem.AmmoType ammoType)
         {
-            if (vsego >= 5)
+            if (ammoCount >= 5)
             {
-                SpawnAmmo(new Vector3(finalX, finalY), itType);
+                SpawnAmmo(new Vector3(finalX, finalY), ammoType);
             }
 
-            if (vsego >= 4)
+            if (ammoCount >= 4)
             {
-                SpawnAmmo(new Vector3(finalX, finalY), itType);
+                SpawnAmmo(new Vector3(finalX, finalY), ammoType);
             }
 
-            if (vsego >= 3)
+            if (ammoCount >= 3)
             {
-                SpawnAmmo(new Vector3(finalX, finalY), itType);
+                SpawnAmmo(new Vector3(finalX, finalY), ammoType);
             }
             
-            if (vsego >= 2)
+            if (ammoCount >= 2)
             {
-                SpawnAmmo(new Vector3(finalX, finalY), itType);
+                SpawnAmmo(new Vector3(finalX, finalY), ammoType);
             }
             
-            SpawnAmmo(new Vector3(finalX, finalY), itType);
+            SpawnAmmo(new Vector3(finalX, finalY), ammoType);
         }
     }
 }

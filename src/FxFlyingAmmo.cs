@@ -24,12 +24,12 @@ namespace DeadShell
             gameObject.SetActive(false);
         }
 
-        public void Init(Vector3 startPosition, IngameItem.AmmoType itType)
+        public void Init(Vector3 startPosition, IngameItem.AmmoType ammoType)
         {
-            itemType = itType;
+            itemType = ammoType;
             // The sprite name is built from the lower-cased enum name, so renaming an AmmoType
             // value needs a matching sprite.
-            icon.sprite = itemSpHolder.GetSprite("icon_ammo_" + itType.ToString().ToLower());
+            icon.sprite = itemSpHolder.GetSprite("icon_ammo_" + ammoType.ToString().ToLower());
             icon.SetNativeSize();
             Init(startPosition);
             StartCoroutine(ProcessFlying());

@@ -178,12 +178,12 @@ namespace DeadShell
                 else
                     chosenItem = UnityEngine.Random.Range(0, 100) >= goldboxChance ? Singleton<Items>.Instance.GetRandomItem(false).Type : raidData.IsFarm ? Singleton<GlobalParamsManager>.Instance.FarmWinRewardItemId : IngameItem.ItType.Goldbox;
                 generatedItems.Add(chosenItem);
-                string[] forceSpin = null;
+                string[] exceptSpritesNames = null;
                 if(raidData.IsFarm)
-                    forceSpin = new[] { "item_goldbox" };
+                    exceptSpritesNames = new[] { "item_goldbox" };
                 // Each slot stops 0.6 s after the previous one: 0.6, 1.2, 1.8 s, matching the 1.8
                 // s rotate sound and the three 0.6 s select sounds below.
-                StartCoroutine(rewardSlots[i].ProcessRotateIcons((i + 1) * 0.6f, chosenItem, forceSpin));
+                StartCoroutine(rewardSlots[i].ProcessRotateIcons((i + 1) * 0.6f, chosenItem, exceptSpritesNames));
 
             }
 
@@ -326,7 +326,7 @@ namespace DeadShell
 
             // The unit key is read before EndSession, while the raid data still describes the
             // finished raid.
-            string curMerc = "unit_" + raidData.CurrentMerc.Type.ToString().ToLower() + raidData.CurrentMerc.Level;
+            string mercSpriteName = "unit_" + raidData.CurrentMerc.Type.ToString().ToLower() + raidData.CurrentMerc.Level;
             GameManager.Instance.EndSession();
             content.gameObject.SetActive(false);
             // The loop never ends by itself, so it is killed here; OnKill clears the field, so
@@ -336,7 +336,7 @@ namespace DeadShell
                 shineTweener.Kill();
             }
             var worldMapScreen = screenManager.ActivateScreen<WorldMapScreen>() as WorldMapScreen;
-            worldMapScreen.Init(raidData.IsFarm ? WorldMapScreen.WorkMode.CompleteFarmRaid : WorldMapScreen.WorkMode.CompleteRaid, curMerc);
+            worldMapScreen.Init(raidData.IsFarm ? WorldMapScreen.WorkMode.CompleteFarmRaid : WorldMapScreen.WorkMode.CompleteRaid, mercSpriteName);
             menuManager.CloseMenu<LevelCompleteMenu>();
             IsAnimationActive = false;
         }

@@ -26,10 +26,10 @@ namespace DeadShell
 
             // The same executor runs both update passes, before the config load and again before
             // the game scene loads.
-            DataUpdateScriptsExecutor dusExe = new DataUpdateScriptsExecutor();
+            DataUpdateScriptsExecutor dataUpdateExecutor = new DataUpdateScriptsExecutor();
 
             // Выполняем скрипты обновления данных до загрузки первой сцены
-            dusExe.Run(0);
+            dataUpdateExecutor.Run(0);
 
             // Set here so the loading screen and the game scene both run at the same frame cap.
             Application.targetFrameRate = 60;
@@ -113,7 +113,7 @@ namespace DeadShell
             PlayerPrefs.Save();
 
             // Выполняем скрипты обновления данных до загрузки второй сцены
-            dusExe.Run(1);
+            dataUpdateExecutor.Run(1);
 
             // Инициализация закончена. Загружаем игровую сцену.
             sceneLoading = SceneManager.LoadSceneAsync("deadshell");
@@ -184,16 +184,16 @@ namespace DeadShell
         /// One card can unlock a location or a monster, or, only when allCards is set, give an
         /// item, a weapon or credits.
         /// </summary>
-        private void LoadMapCard(int level, int nom, bool allCards)
+        private void LoadMapCard(int level, int index, bool allCards)
         {
-            MapCardInfo mi = Singleton<MapCards>.Instance.GetMapCard(level, nom);
+            MapCardInfo cardInfo = Singleton<MapCards>.Instance.GetMapCard(level, index);
 
             // Если 1-я карта (Локация), то открываем эту карту.
-            if (mi.Id == MapCardType.location)
+            if (cardInfo.CardType == MapCardType.location)
             {
-                // For location cards the Type field holds the numeric location id. A non-numeric
+                // For location cards the Value field holds the numeric location id. A non-numeric
                 // value throws here.
-                int locId = System.Convert.ToInt32(mi.Type);
+                int locId = System.Convert.ToInt32(cardInfo.Value);
                 // First throws if no location has this id, which stops the whole startup
                 // coroutine.
                 Location loc = Singleton<Locations>.Instance.GetAll().First(l => l.Id == locId);
@@ -201,19 +201,19 @@ namespace DeadShell
             }
 
             // если карта об открытии монстра, то соответствующего монстра открываем.
-            if (mi.Id == MapCardType.monster)
+            if (cardInfo.CardType == MapCardType.monster)
             {
                 // Enum.Parse throws if the text does not name a value, and First throws if no
                 // monster matches.
-                Monster.MnType monsType = (Monster.MnType)System.Enum.Parse(typeof(Monster.MnType), mi.Type);
+                Monster.MnType monsType = (Monster.MnType)System.Enum.Parse(typeof(Monster.MnType), cardInfo.Value);
                 Monster mons = Singleton<Monsters>.Instance.GetAll().First(m => m.Type == monsType);
                 Singleton<Monsters>.Instance.Unlock(mons.Type);
             }
 
             // Разовая выдача полезных предметов
-            if (allCards && mi.Id == MapCardType.item)
+            if (allCards && cardInfo.CardType == MapCardType.item)
             {
-                IngameItem.ItType itemType = (IngameItem.ItType)System.Enum.Parse(typeof(IngameItem.ItType), mi.Type);
+                IngameItem.ItType itemType = (IngameItem.ItType)System.Enum.Parse(typeof(IngameItem.ItType), cardInfo.Value);
                 IngameItem item = Singleton<Items>.Instance.GetAll().First(m => m.Type == itemType);
                 // Only ammo-kind item cards give anything; other item kinds are ignored.
                 if (IngameItem.GetItemKind(item.Type) == IngameItem.ItKind.Ammo)
@@ -223,26 +223,26 @@ namespace DeadShell
             }
 
             // Разовая выдача оружия
-            if (allCards && mi.Id == MapCardType.weapon)
+            if (allCards && cardInfo.CardType == MapCardType.weapon)
             {
-                Weapon.WpType weaponType = (Weapon.WpType)System.Enum.Parse(typeof(Weapon.WpType), mi.Type);
-                Weapon weapons = Singleton<Weapons>.Instance.GetAll().First(w => w.Type == weaponType);
-                Singleton<GlobalInventory>.Instance.AddWeapon(weapons.Type);
+                Weapon.WpType weaponType = (Weapon.WpType)System.Enum.Parse(typeof(Weapon.WpType), cardInfo.Value);
+                Weapon weapon = Singleton<Weapons>.Instance.GetAll().First(w => w.Type == weaponType);
+                Singleton<GlobalInventory>.Instance.AddWeapon(weapon.Type);
                 // Есть карты с оружием, в которых боезапас. Или патроны, которые будут в коробочках.
-                if (!weapons.EndlessAmmo)
+                if (!weapon.EndlessAmmo)
                 {
                     // Weapons with endless ammo get no extra ammo; all others come with one full
                     // AmmoCapacity.
-                    Singleton<GlobalInventory>.Instance.AddAmmo(weapons.AmmoType, weapons.AmmoCapacity);
+                    Singleton<GlobalInventory>.Instance.AddAmmo(weapon.AmmoType, weapon.AmmoCapacity);
                 }
             }
 
             // Разовая выдача кредитов
-            if (allCards && mi.Id == MapCardType.credits)
+            if (allCards && cardInfo.CardType == MapCardType.credits)
             {
-                int crVal = System.Convert.ToInt32(mi.Type);
-                // For credit cards the Type field holds the amount as an integer.
-                Singleton<Credits>.Instance.Value += crVal;
+                int creditsValue = System.Convert.ToInt32(cardInfo.Value);
+                // For credit cards the Value field holds the amount as an integer.
+                Singleton<Credits>.Instance.Value += creditsValue;
             }
         }
     }

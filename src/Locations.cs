@@ -103,7 +103,7 @@ namespace DeadShell {
             int monsterMaxCount = Convert.ToInt32(parsed[6]);
             int sizeX = Convert.ToInt32(parsed[7]);
             int sizeY = Convert.ToInt32(parsed[8]);
-            int respawn = Convert.ToInt32(parsed[9]);
+            int unknownMonsterChance = Convert.ToInt32(parsed[9]);
 
             List<Pair<float, string>> content = new List<Pair<float, string>>();
             List<Pair<float, IngameItem.ItType>> ItemsFactory = new List<Pair<float, IngameItem.ItType>>();
@@ -137,7 +137,7 @@ namespace DeadShell {
             for (int j = 0; j < parts.Length; j += 2) {
                 Events.Add(new Pair<float, MapEvent>(Convert.ToSingle(parts[j + 1], CultureInfo.InvariantCulture), (MapEvent)Enum.Parse(typeof(MapEvent), parts[j])));
             }
-            Location loc = new Location(id, minLv, maxLv, enterCost, monsterMinCount, sizeX, sizeY, respawn);
+            Location loc = new Location(id, minLv, maxLv, enterCost, monsterMinCount, sizeX, sizeY, unknownMonsterChance);
             loc.InitContent(content);
             loc.InitItems(ItemsFactory, ItemsWorldshop);
             loc.InitEvents(Events);
@@ -147,25 +147,25 @@ namespace DeadShell {
 
         private void Save() {
             // Ids are joined by spaces, e.g. "1 2 5", then encrypted under "Locations.data".
-            string temp = string.Join(" ", unlockedLocations.Select(l => l.ToString()).ToArray());
+            string data = string.Join(" ", unlockedLocations.Select(l => l.ToString()).ToArray());
 
-            PlayerPrefs.SetString("Locations.data", B64X.Encrypt(temp, EncriptionPassword));
+            PlayerPrefs.SetString("Locations.data", B64X.Encrypt(data, EncriptionPassword));
         }
         private void Load() {
-            string temp = PlayerPrefs.GetString("Locations.data", string.Empty);
+            string data = PlayerPrefs.GetString("Locations.data", string.Empty);
 
             // With no save, locations 1 and 2 are open. Nothing is written until the first new
             // Unlock.
-            if (string.IsNullOrEmpty(temp)) {
+            if (string.IsNullOrEmpty(data)) {
                 unlockedLocations.Add(DefaultUnlockedLocation);
                 unlockedLocations.Add(DefaultUnlockedLocation2);
                 return;
             }
-            temp = B64X.Decrypt(temp, EncriptionPassword);
+            data = B64X.Decrypt(data, EncriptionPassword);
 
             // Appends to the list from Init. A malformed or non-numeric token throws
             // FormatException.
-            unlockedLocations.AddRange(temp.Split(' ').Select(s => Convert.ToInt32(s)).ToArray());
+            unlockedLocations.AddRange(data.Split(' ').Select(s => Convert.ToInt32(s)).ToArray());
         }
         #endregion
     }

@@ -47,10 +47,10 @@ public class LogoLoader : MonoBehaviour
     {
         Debug.Log("start corutine");
         string fileName = "prov.png";
-        string fileFoneName = "prov_back.png";
+        string backgroundFileName = "prov_back.png";
 
         string path = Path.Combine(Application.streamingAssetsPath, fileName);
-        string pathFone = Path.Combine(Application.streamingAssetsPath, fileFoneName);
+        string backgroundPath = Path.Combine(Application.streamingAssetsPath, backgroundFileName);
 
         // platforms such as android require UnityWebRequest or WWW to read from StreamingAssets folder
         if (path.Contains("://") || path.Contains(":///"))
@@ -61,12 +61,12 @@ public class LogoLoader : MonoBehaviour
             {
                 texture = www.texture;
             }
-            WWW wwwFone = new WWW(pathFone);
-            while (!wwwFone.isDone) ;
-            if (string.IsNullOrEmpty(wwwFone.error))
+            WWW wwwBackground = new WWW(backgroundPath);
+            while (!wwwBackground.isDone) ;
+            if (string.IsNullOrEmpty(wwwBackground.error))
             {
                 textureFone = new Texture2D(100, 100);
-                wwwFone.LoadImageIntoTexture(textureFone);
+                wwwBackground.LoadImageIntoTexture(textureFone);
             }
         }
         // platforms other than android
@@ -80,9 +80,9 @@ public class LogoLoader : MonoBehaviour
                 texture = new Texture2D(100, 100);
                 texture.LoadImage(imgData);
             }
-            if (File.Exists(pathFone))
+            if (File.Exists(backgroundPath))
             {
-                byte[] imgData = File.ReadAllBytes(pathFone);
+                byte[] imgData = File.ReadAllBytes(backgroundPath);
                 textureFone = new Texture2D(100, 100);
                 textureFone.LoadImage(imgData);
             }

@@ -1,18 +1,18 @@
 namespace DeadShell
 {
     /// <summary>
-    /// One skull card. Id says what the card grants; Type holds the location id, the enum name or
-    /// the credits amount as text.
+    /// One skull card. CardType says what the card grants; Value holds the location id, the enum name
+    /// or the credits amount as text.
     /// </summary>
     public class MapCardInfo
     {
-        public MapCardInfo(MapCardType id, string type)
+        public MapCardInfo(MapCardType cardType, string value)
         {
-            Id = id;
-            Type = type;
+            CardType = cardType;
+            Value = value;
         }
 
-        public MapCardType Id { get; private set; }
-        public string Type { get; private set; }
+        public MapCardType CardType { get; private set; }
+        public string Value { get; private set; }
     }
 }

@@ -30,19 +30,19 @@ namespace DeadShell {
         /// <para/>для проверки выбранной карты вместо количества карт
         /// </summary>
         /// <param name="level">уровень забега, после 124, берется карта смерти</param>
-        public MapCardInfo GetMapCard(int level, int nom) {
-            // Above level 124 the passed nom is ignored and a random card comes from row 127. That
+        public MapCardInfo GetMapCard(int level, int index) {
+            // Above level 124 the passed index is ignored and a random card comes from row 127. That
             // row must be in the table, or this throws KeyNotFoundException. Rows 125 and 126 are
             // never read here.
             if (level > 124) {
-                nom = UnityEngine.Random.Range(0, CommonMapCards[127].Count);
-                var data = CommonMapCards[127][nom];
+                index = UnityEngine.Random.Range(0, CommonMapCards[127].Count);
+                var data = CommonMapCards[127][index];
                 return new MapCardInfo(data.X, data.Y);
             }
             if (CommonMapCards.ContainsKey(level)) {
-                // nom must lie in 0..Count-1 for this level's row. Levels missing from the table
+                // index must lie in 0..Count-1 for this level's row. Levels missing from the table
                 // return null.
-                var data = CommonMapCards[level][nom];
+                var data = CommonMapCards[level][index];
                 return new MapCardInfo(data.X, data.Y);
             }
             return null; //ошибка

@@ -77,7 +77,7 @@ namespace DeadShell
         }
         public void StopFlying()
         {
-            flyingObjsManager.delAllFlyind();
+            flyingObjsManager.StopAllFlying();
         }
         
         public void Init(DetailSplitter splitter, ContentManager nContentManager, RaidData data)

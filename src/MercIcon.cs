@@ -51,8 +51,8 @@ namespace DeadShell
 			MercenarieType		= merc.Type;
 			// Per-level sprite name, used when isUnlocked; otherwise the "_locked" sprite is
 			// shown.
-			var lockedName = "unit_" + MercenarieType.ToString().ToLower() + merc.Level;
-			icon.sprite			= unitSpriteHolder.GetSprite(isUnlocked ? lockedName : "unit_" + MercenarieType.ToString().ToLower() + "_locked");
+			var unlockedSpriteName = "unit_" + MercenarieType.ToString().ToLower() + merc.Level;
+			icon.sprite			= unitSpriteHolder.GetSprite(isUnlocked ? unlockedSpriteName : "unit_" + MercenarieType.ToString().ToLower() + "_locked");
 			icon.SetNativeSize();
 		}
 

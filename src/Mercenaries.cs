@@ -37,7 +37,7 @@ namespace DeadShell {
         /// <summary>
         /// количество открытых наймитов
         /// </summary>
-        public int GetAllUnlocked() {
+        public int GetAllUnlockedCount() {
             return mercenaries.Count(m => m.IsUnlocked);
         }
         public IEnumerable<Mercenarie> GetAllLocked() {
@@ -189,26 +189,26 @@ namespace DeadShell {
         public void ParseLine(string[] parsed, string currentHeader) {
             Mercenarie.MercType mercType = (Mercenarie.MercType)Enum.Parse(typeof(Mercenarie.MercType), parsed[0]);
             int mercHp = Convert.ToInt32(parsed[1]);
-            int mercLevelValue = Convert.ToInt32(parsed[2]);
+            int perkValue = Convert.ToInt32(parsed[2]);
             // "none" maps to DeltaScoutAxe. Any other merc with "none" would get that axe plus
             // ammo of its type.
             Weapon.WpType weapon = parsed[3] != "none" ? (Weapon.WpType)Enum.Parse(typeof(Weapon.WpType), parsed[3]) : Weapon.WpType.DeltaScoutAxe;
             int ammo = Convert.ToInt32(parsed[4]);
-            List<int> levelValues = new List<int>();
+            List<int> levelHealth = new List<int>();
             string[] parts = parsed[5].Split(' ');
             foreach (var item in parts) {
-                levelValues.Add(Convert.ToInt32(item));
+                levelHealth.Add(Convert.ToInt32(item));
             }
-            List<int> mercLevelPrices = new List<int>();
+            List<int> levelAxeDamage = new List<int>();
             parts = parsed[6].Split(' ');
             foreach (var item in parts) {
-                mercLevelPrices.Add(Convert.ToInt32(item));
+                levelAxeDamage.Add(Convert.ToInt32(item));
             }
 
             // For a repeated type, mercPerkValues.Add throws after the list already holds the
             // second entry.
-            mercenaries.Add(new Mercenarie(mercType, mercHp, levelValues, mercLevelPrices));
-            mercPerkValues.Add(mercType, mercLevelValue);
+            mercenaries.Add(new Mercenarie(mercType, mercHp, levelHealth, levelAxeDamage));
+            mercPerkValues.Add(mercType, perkValue);
             mercStartAmmo.Add(mercType, ammo);
             mercStartWeapon.Add(mercType, weapon);
         }
@@ -218,9 +218,9 @@ namespace DeadShell {
         void Save() {
 
             // Each merc is joined by spaces and encrypted under "Mercenaries.data".
-            string temp = string.Join(" ", mercenaries.Select(m => m.ToString("&")).ToArray());
+            string data = string.Join(" ", mercenaries.Select(m => m.ToString("&")).ToArray());
 
-            PlayerPrefs.SetString("Mercenaries.data", B64X.Encrypt(temp, EncriptionPassword));
+            PlayerPrefs.SetString("Mercenaries.data", B64X.Encrypt(data, EncriptionPassword));
         }
         /// <summary>
         /// восстанавливает уровни наемников
@@ -228,18 +228,18 @@ namespace DeadShell {
         public void Load() {
             // Parsed mercenaries must already exist, since saved entries are looked up in that
             // list. On first launch the Weapons and GlobalInventory singletons are also used.
-            string temp = PlayerPrefs.GetString("Mercenaries.data", string.Empty);
-            if (string.IsNullOrEmpty(temp)) { //первый запуск
+            string data = PlayerPrefs.GetString("Mercenaries.data", string.Empty);
+            if (string.IsNullOrEmpty(data)) { //первый запуск
                 // Unlocking also saves, so the next Load finds data instead of starting over.
                 Unlock(DefaultMercenarie);
                 return;
             }
-            ParseMercs(B64X.Decrypt(temp, EncriptionPassword));
+            ParseMercs(B64X.Decrypt(data, EncriptionPassword));
         }
-        void ParseMercs(string temp) {
+        void ParseMercs(string data) {
             // RemoveEmptyEntries skips doubled or trailing spaces. Each entry is split on '&', so
             // ToString("&") must produce no spaces.
-            string[] mercs = temp.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] mercs = data.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
             foreach (var item in mercs) {
                 string[] values = item.Split('&');

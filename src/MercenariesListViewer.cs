@@ -56,8 +56,8 @@ namespace DeadShell
             raidButton.onClick.AddListener(OnRaidButtonClicked);
             upgradeButton.onClick.AddListener(OnUpgradeClicked);
 
-            Singleton<Mercenaries>.Instance.OnUnlocked += OnMerkUnlocked;
-            Singleton<Mercenaries>.Instance.OnLevelUp += OnMerkLevelUp;
+            Singleton<Mercenaries>.Instance.OnUnlocked += OnMercUnlocked;
+            Singleton<Mercenaries>.Instance.OnLevelUp += OnMercLevelUp;
             // Init must run before Start, because menuManager is dereferenced here.
             menuManager.MenuClosed += OnMenuClosed;
 
@@ -74,8 +74,8 @@ namespace DeadShell
 
         private void OnDestroy()
         {
-            Singleton<Mercenaries>.Instance.OnUnlocked -= OnMerkUnlocked;
-            Singleton<Mercenaries>.Instance.OnLevelUp -= OnMerkLevelUp;
+            Singleton<Mercenaries>.Instance.OnUnlocked -= OnMercUnlocked;
+            Singleton<Mercenaries>.Instance.OnLevelUp -= OnMercLevelUp;
 
             // Only menuManager is null-checked here. The Mercenaries singleton must still exist at
             // destroy time.
@@ -119,13 +119,13 @@ namespace DeadShell
         }
 
 
-        private void OnMerkUnlocked(Mercenarie.MercType merc)
+        private void OnMercUnlocked(Mercenarie.MercType merc)
         {
             var mercIcon = mercIcons.First(m => m.MercenarieType == merc);
             mercIcon.InitUnlocked(Singleton<Mercenaries>.Instance.GetMerc(merc));
         }
 
-        private void OnMerkLevelUp(Mercenarie.MercType merc)
+        private void OnMercLevelUp(Mercenarie.MercType merc)
         {
             var mercIcon = mercIcons.First(m => m.MercenarieType == merc);
             mercIcon.InitLevelUp(Singleton<Mercenaries>.Instance.GetMerc(merc));

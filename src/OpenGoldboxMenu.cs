@@ -303,14 +303,14 @@ namespace DeadShell
 		/// </summary>
 		private Card GetRandomCard(Card.Rarity requriedRarity)
 		{
-            CardInfo card = Cards.Instance.GetRandomCard(requriedRarity == Card.Rarity.Rare);
+            CardInfo cardInfo = Cards.Instance.GetRandomCard(requriedRarity == Card.Rarity.Rare);
             
 			Card result = cardObjectPool.Get().GetComponent<Card>();
 			result.CardRarity = requriedRarity;
 			result.nado = false;
-            if (card.Type == "mercenarie")
+            if (cardInfo.Type == "mercenarie")
             {
-                Mercenarie.MercType type = (Mercenarie.MercType)Enum.Parse(typeof(Mercenarie.MercType), card.Id);
+                Mercenarie.MercType type = (Mercenarie.MercType)Enum.Parse(typeof(Mercenarie.MercType), cardInfo.Id);
                 Mercenarie mercenarie = Mercenaries.Instance.GetAll().First(m => m.Type == type);
                 // A locked character is unlocked, and an unlocked one levels up instead. The bool
                 // passed to Init tells which happened.
@@ -325,23 +325,23 @@ namespace DeadShell
                     result.Init(mercenarie, true);
                 }
             }
-            if (card.Type == "location")
+            if (cardInfo.Type == "location")
             {
-                int id = Convert.ToInt32(card.Id);
+                int id = Convert.ToInt32(cardInfo.Id);
                 Location location = Locations.Instance.GetAll().First(l => l.Id == id);
                 result.Init(location);
                 Locations.Instance.Unlock(location.Id);
             }
-            if (card.Type == "monster")
+            if (cardInfo.Type == "monster")
             {
-                Monster.MnType type = (Monster.MnType)Enum.Parse(typeof(Monster.MnType), card.Id);
+                Monster.MnType type = (Monster.MnType)Enum.Parse(typeof(Monster.MnType), cardInfo.Id);
                 Monster monster = Monsters.Instance.GetAll().First(m => m.Type == type);
                 result.Init(monster);
                 Monsters.Instance.Unlock(monster.Type);
             }
-            if (card.Type == "item")
+            if (cardInfo.Type == "item")
             {
-                IngameItem.ItType type = (IngameItem.ItType)Enum.Parse(typeof(IngameItem.ItType), card.Id);
+                IngameItem.ItType type = (IngameItem.ItType)Enum.Parse(typeof(IngameItem.ItType), cardInfo.Id);
                 IngameItem item = Items.Instance.GetAll().First(i => i.Type == type);
                 // Ammo-kind items are initialised with true, all others with false.
                 if (IngameItem.GetItemKind(item.Type) == IngameItem.ItKind.Ammo)
@@ -353,9 +353,9 @@ namespace DeadShell
                     result.Init(item, false);
                 }
             }
-            if (card.Type == "weapon")
+            if (cardInfo.Type == "weapon")
             {
-                Weapon.WpType type = (Weapon.WpType)Enum.Parse(typeof(Weapon.WpType), card.Id);
+                Weapon.WpType type = (Weapon.WpType)Enum.Parse(typeof(Weapon.WpType), cardInfo.Id);
                 Weapon weapon = Weapons.Instance.GetAll().First(w => w.Type == type);
                 result.Init(weapon, (Mercenarie)null);
                 GlobalInventory.Instance.AddWeapon(weapon.Type);
@@ -365,10 +365,10 @@ namespace DeadShell
                     GlobalInventory.Instance.AddAmmo(weapon.AmmoType, weapon.AmmoCapacity);
                 }
             }
-            if(card.Type == "credits")
+            if(cardInfo.Type == "credits")
             {
                 // For credits cards the Id holds the amount.
-                int count = Convert.ToInt32(card.Id);
+                int count = Convert.ToInt32(cardInfo.Id);
                 result.Init(count, true);
             }
 			return result;

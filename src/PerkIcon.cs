@@ -30,19 +30,19 @@ namespace DeadShell
 			button.onClick.AddListener(OnButtonClick);
 		}
 
-		public void Init(Perks.PerkType perkType, Mercenarie mercType)
+		public void Init(Perks.PerkType perkType, Mercenarie mercenarie)
 		{
 			perk = perkType;
-			merc = mercType;
+			merc = mercenarie;
 			// Only WeaponBonus ("1") and SkillCooldown ("2") pick a sprite; other perk types keep
 			// the current one.
 			if (perk == Perks.PerkType.WeaponBonus)
 			{
-				icon.sprite = spHolder.GetSprite("perk_" + mercType.Type.ToString().ToLower() + "1");
+				icon.sprite = spHolder.GetSprite("perk_" + mercenarie.Type.ToString().ToLower() + "1");
 			}
 			if (perk == Perks.PerkType.SkillCooldown)
 			{
-				icon.sprite = spHolder.GetSprite("perk_" + mercType.Type.ToString().ToLower() + "2");
+				icon.sprite = spHolder.GetSprite("perk_" + mercenarie.Type.ToString().ToLower() + "2");
 			}
 			Refresh();
 		}

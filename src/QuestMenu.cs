@@ -21,8 +21,8 @@ namespace DeadShell
 
             // The tutorial quest appears only on the very first opening. The flag is written at
             // once, so it never appears again even if the menu is closed immediately.
-            bool tq = PlayerPrefs.GetInt("TutorialQuest.passed", 0) == 0;
-            if (tq)
+            bool needTutorial = PlayerPrefs.GetInt("TutorialQuest.passed", 0) == 0;
+            if (needTutorial)
             {
                 PlayerPrefs.SetInt("TutorialQuest.passed", 1);
                 tutorialQuest.SetActive(true);

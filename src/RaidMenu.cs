@@ -222,11 +222,11 @@ namespace DeadShell
 			// roll.
 			lastLocation = PlayerPrefs.GetInt("RaidMenu.data1", 0);
 			currentSpin = PlayerPrefs.GetInt("RaidMenu.data3", 0);
-			string temp = PlayerPrefs.GetString("RaidMenu.data2", string.Empty);
+			string monstersData = PlayerPrefs.GetString("RaidMenu.data2", string.Empty);
 			lastMonsters.Clear();
-			if (!string.IsNullOrEmpty(temp))
+			if (!string.IsNullOrEmpty(monstersData))
 			{
-				string[] data = temp.Split(new char[] { ' ' });
+				string[] data = monstersData.Split(new char[] { ' ' });
 				lastMonsters.Add((Monster.MnType)Enum.Parse(typeof(Monster.MnType), data[0]));
 				lastMonsters.Add((Monster.MnType)Enum.Parse(typeof(Monster.MnType), data[1]));
 				lastMonsters.Add((Monster.MnType)Enum.Parse(typeof(Monster.MnType), data[2]));

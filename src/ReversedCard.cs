@@ -47,7 +47,7 @@ namespace DeadShell
             {
                 goToUnscale.transform.DOScaleX(1f, 0.2f);
                 gameObject.SetActive(value: false);
-                goToUnscale.setNado();
+                goToUnscale.ShowArsenalButtonIfNeeded();
             });
         }
     }

@@ -58,7 +58,7 @@ namespace DeadShell
         /// <summary>
         /// 1 is the default set; any value other than 2 or 3 also falls back to it.
         /// </summary>
-        int pokupVar = 1;
+        int productSet = 1;
 
 
         private void Start()
@@ -72,12 +72,12 @@ namespace DeadShell
 
             // Read once at start; the purchase handlers reuse this value so they buy the same
             // products whose prices are shown.
-            pokupVar = HeroCraftSDK.API.Properties.GetInt("POKUP_VAR", 1);
-            Debug.Log("!!! pokupVar = <" + pokupVar + ">");
+            productSet = HeroCraftSDK.API.Properties.GetInt("POKUP_VAR", 1);
+            Debug.Log("!!! productSet = <" + productSet + ">");
 
             // Each branch must list the same product ids in the same slot order as the matching
             // purchase handler, or a slot would show one price and buy another product.
-            if (pokupVar == 2)
+            if (productSet == 2)
             {
                 cases1Cost.text = Singleton<ShopHandler>.Instance.GetProductCost("com.herocraft.deadshell.5cases.b");
                 cases3Cost.text = Singleton<ShopHandler>.Instance.GetProductCost("com.herocraft.deadshell.10cases.b");
@@ -100,7 +100,7 @@ namespace DeadShell
                 shopCases5Image.sprite = shopCasesSpriteHolder.GetSprite("shop_case_15");
                 shopCases10Image.sprite = shopCasesSpriteHolder.GetSprite("shop_case_30");
             }
-            else if (pokupVar == 3)
+            else if (productSet == 3)
             {
                 cases1Cost.text = Singleton<ShopHandler>.Instance.GetProductCost("com.herocraft.deadshell.10cases.c");
                 cases3Cost.text = Singleton<ShopHandler>.Instance.GetProductCost("com.herocraft.deadshell.20cases.c");
@@ -176,9 +176,9 @@ namespace DeadShell
 
         private void OnCases1Clicked()
         {
-            if (pokupVar == 2)
+            if (productSet == 2)
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.5cases.b");
-            else if (pokupVar == 3)
+            else if (productSet == 3)
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.10cases.c");
             else
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.1cases");
@@ -186,9 +186,9 @@ namespace DeadShell
 
         private void OnCases3Clicked()
         {
-            if (pokupVar == 2)
+            if (productSet == 2)
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.10cases.b");
-            else if (pokupVar == 3)
+            else if (productSet == 3)
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.20cases.c");
             else
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.3cases");
@@ -196,9 +196,9 @@ namespace DeadShell
 
         private void OnCases5Clicked()
         {
-            if (pokupVar == 2)
+            if (productSet == 2)
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.15cases.b");
-            else if (pokupVar == 3)
+            else if (productSet == 3)
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.30cases.c");
             else
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.5cases");
@@ -207,9 +207,9 @@ namespace DeadShell
         private void OnCases10Clicked()
         {
 
-            if (pokupVar == 2)
+            if (productSet == 2)
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.25cases.b");
-            else if (pokupVar == 3)
+            else if (productSet == 3)
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.50cases.c");
             else
                 Singleton<ShopHandler>.Instance.PurchaseProduct("com.herocraft.deadshell.10cases");

@@ -514,21 +514,21 @@ namespace DeadShell
         /// <summary>
         /// -10 is the "nothing saved" marker, and Restore skips any negative value.
         /// </summary>
-        private static float musicVolume__ = -10f;
-        private static float soundVolume__ = -10f;
+        private static float savedMusicVolume = -10f;
+        private static float savedSoundVolume = -10f;
 
         public void SaveMusicSoundVolume()
         {
-            musicVolume__ = MusicVolume;
-            soundVolume__ = SoundVolume;
+            savedMusicVolume = MusicVolume;
+            savedSoundVolume = SoundVolume;
         }
 
         public void RestoreMusicSoundVolume()
         {
-            if (musicVolume__ >= 0)
-                MusicVolume = musicVolume__;
-            if (soundVolume__ >= 0)
-                SoundVolume = soundVolume__;
+            if (savedMusicVolume >= 0)
+                MusicVolume = savedMusicVolume;
+            if (savedSoundVolume >= 0)
+                SoundVolume = savedSoundVolume;
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace DeadShell
                 case StatType.CasesOpened:
                     return Singleton<StatManager>.Instance.TotalCasesOpened.ToString();
                 case StatType.Mercenaries:
-                    return Singleton<Mercenaries>.Instance.GetAllUnlocked() + "/" + Singleton<Mercenaries>.Instance.GetAllCount();
+                    return Singleton<Mercenaries>.Instance.GetAllUnlockedCount() + "/" + Singleton<Mercenaries>.Instance.GetAllCount();
                 default:
                     return Singleton<Locations>.Instance.GetAllUnlockedCount() + "/" + Singleton<Locations>.Instance.GetAllCount();
             }

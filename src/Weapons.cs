@@ -54,17 +54,17 @@ namespace DeadShell
         public void ParseLine(string[] parsed, string currentHeader)
         {
             Weapon.WpType type = (Weapon.WpType)Enum.Parse(typeof(Weapon.WpType), parsed[0]);
-            IngameItem.AmmoType ammo = (IngameItem.AmmoType)Enum.Parse(typeof(IngameItem.AmmoType), parsed[1]);
+            IngameItem.AmmoType ammoType = (IngameItem.AmmoType)Enum.Parse(typeof(IngameItem.AmmoType), parsed[1]);
             Weapon.CoverType coverType = (Weapon.CoverType)Enum.Parse(typeof(Weapon.CoverType), parsed[2]);
-            Int32 buyPrice = Convert.ToInt32(parsed[3]);
-            Int32 sellPrice = Convert.ToInt32(parsed[4]);
-            Int32 minDamage = Convert.ToInt32(parsed[5]);
-            Int32 maxDamage = Convert.ToInt32(parsed[6]);
+            Int32 damage = Convert.ToInt32(parsed[3]);
+            Int32 ammoCapacity = Convert.ToInt32(parsed[4]);
+            Int32 missChance = Convert.ToInt32(parsed[5]);
+            Int32 critChance = Convert.ToInt32(parsed[6]);
             // A decimal comma becomes a dot, so "0,75" reads as 0.75 whatever the culture.
-            Single accuracy = Convert.ToSingle(parsed[7].Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
-            Int32 magSize = Convert.ToInt32(parsed[8]);
+            Single critModifier = Convert.ToSingle(parsed[7].Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
+            Int32 sellPrice = Convert.ToInt32(parsed[8]);
          
-            Weapon result = new Weapon(type, ammo, coverType, buyPrice, sellPrice, minDamage, maxDamage, accuracy, magSize);
+            Weapon result = new Weapon(type, ammoType, coverType, damage, ammoCapacity, missChance, critChance, critModifier, sellPrice);
             // Kept apart so the cyborg's weapon can be fetched without a search; it stays null if
             // the table has no such line.
             if (type == Weapon.WpType.CyborgChaingun)

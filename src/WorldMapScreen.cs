@@ -489,10 +489,10 @@ namespace DeadShell
 			whitefade.DOFade(1, 0.25f).SetLoops(2, LoopType.Yoyo).OnComplete(()=>{whitefade.gameObject.SetActive(false);});
 			yield return new WaitForSeconds(0.25f);
 
-			// Cards are laid out in reverse so reversedCards[i] gets card i; needs at least cc
+			// Cards are laid out in reverse so reversedCards[i] gets card i; needs at least cardsCount
 			// reversed card slots.
-			int cc = MapCards.GetCardsCnt(scullLevel);
-			for (int i = cc - 1; i >= 0 ; i--)
+			int cardsCount = MapCards.GetCardsCnt(scullLevel);
+			for (int i = cardsCount - 1; i >= 0 ; i--)
 			{ 
 				Card card = GetMapCard(scullLevel, i);				
 				card.transform.localScale = new Vector3(0, 1, 1);
@@ -533,40 +533,40 @@ namespace DeadShell
 
 
 
-		Card GetMapCard(int ll, int nom)
+		Card GetMapCard(int level, int index)
 		{
-			MapCardInfo cardInfo = MapCards.Instance.GetMapCard(ll, nom);
+			MapCardInfo cardInfo = MapCards.Instance.GetMapCard(level, index);
 			Card card = cardObjectPool.Get().GetComponent<Card>();
 			card.CardRarity = Card.Rarity.Common;
 			card.nado = false;
-			// cardInfo.Type holds an id or enum name depending on Id; a missing match makes First
+			// cardInfo.Value holds an id or enum name depending on CardType; a missing match makes First
 			// or Enum.Parse throw.
-			if (cardInfo.Id == MapCardType.location)
+			if (cardInfo.CardType == MapCardType.location)
 			{
-				int locId = Convert.ToInt32(cardInfo.Type);
+				int locId = Convert.ToInt32(cardInfo.Value);
 				Location location = Locations.Instance.GetAll().First((l) => l.Id == locId);
 				card.Init(location);					
 				Locations.Instance.Unlock(location.Id);
 			}
-			if (cardInfo.Id == MapCardType.monster)
+			if (cardInfo.CardType == MapCardType.monster)
 			{				
-				Monster.MnType monsterType = (Monster.MnType)Enum.Parse(typeof(Monster.MnType), cardInfo.Type);
+				Monster.MnType monsterType = (Monster.MnType)Enum.Parse(typeof(Monster.MnType), cardInfo.Value);
 				Monster monster = Monsters.Instance.GetAll().First((m) => m.Type == monsterType);
 				card.Init(monster);
 				Monsters.Instance.Unlock(monster.Type);
 			}
-			if (cardInfo.Id == MapCardType.item)
+			if (cardInfo.CardType == MapCardType.item)
 			{				
-				IngameItem.ItType itemType = (IngameItem.ItType)Enum.Parse(typeof(IngameItem.ItType), cardInfo.Type);				
+				IngameItem.ItType itemType = (IngameItem.ItType)Enum.Parse(typeof(IngameItem.ItType), cardInfo.Value);				
 				IngameItem item = Items.Instance.GetAll().First((i) => i.Type == itemType);
 				if (IngameItem.GetItemKind(item.Type) == IngameItem.ItKind.Ammo)
 					card.Init(item, true);
 				else
 					card.Init(item, false);
 			}
-			if (cardInfo.Id == MapCardType.weapon)
+			if (cardInfo.CardType == MapCardType.weapon)
 			{
-				Weapon.WpType weaponType = (Weapon.WpType)Enum.Parse(typeof(Weapon.WpType), cardInfo.Type);
+				Weapon.WpType weaponType = (Weapon.WpType)Enum.Parse(typeof(Weapon.WpType), cardInfo.Value);
 				Weapon weapon = Weapons.Instance.GetAll().First((w) => w.Type == weaponType);
 
 				card.Init(weapon, (Mercenarie)null);
@@ -576,9 +576,9 @@ namespace DeadShell
 					GlobalInventory.Instance.AddAmmo(weapon.AmmoType, weapon.AmmoCapacity);
 				}
 			}
-			if (cardInfo.Id == MapCardType.credits)
+			if (cardInfo.CardType == MapCardType.credits)
 			{
-				int creditsValue = Convert.ToInt32(cardInfo.Type);
+				int creditsValue = Convert.ToInt32(cardInfo.Value);
 				card.Init(creditsValue, true);
 			}
 			return card;

@@ -59,7 +59,7 @@ namespace DeadShell.DataUpdateScripts
             int currentCredits = (int) Singleton<Credits>.Instance.Value;
             // Current raid id is one past the raids done, so the subtraction gives the count
             // completed.
-            int currentRaidId = Singleton<PlayerProgressManager>.Instance.CurrentRaidId - 1;
+            int completedRaids = Singleton<PlayerProgressManager>.Instance.CurrentRaidId - 1;
             int weaponryCount = 0;
             foreach (Pair<Weapon.WpType, int> pair in Singleton<GlobalInventory>.Instance.GetWeapons())
             {
@@ -136,11 +136,11 @@ namespace DeadShell.DataUpdateScripts
                         break;
 
                     case AchievManager.Achiev.BaptismWithFire:
-                        newProgress = currentRaidId > 0 ? 100.0f : 0.0f;
+                        newProgress = completedRaids > 0 ? 100.0f : 0.0f;
                         break;
 
                     case AchievManager.Achiev.ForceMove:
-                        newProgress = currentRaidId * 2.0f;
+                        newProgress = completedRaids * 2.0f;
                         break;
 
                     case AchievManager.Achiev.Weaponary:
