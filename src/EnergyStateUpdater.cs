@@ -53,15 +53,15 @@ namespace DeadShell
             Singleton<EnergyManager>.Instance.OnEnergyDisabled -= OnEnergyDisabled;
         }
 
-        private void OnTimerUpdated(int deltaTime)
+        private void OnTimerUpdated(int secondsPassed)
         {
-            // The countdown runs from 1500 seconds. For example, deltaTime 1377 leaves 123
-            // seconds, which shows as "02:03". Integer division already floors the value.
-            var min = (int)Mathf.Floor((1500 - deltaTime) / 60);
+            // The countdown runs from SecondsInterval (1500) seconds. For example, secondsPassed
+            // 1377 leaves 123 seconds, which shows as "02:03". Integer division floors the value.
+            var min = (EnergyManager.SecondsInterval - secondsPassed) / 60;
             // Values under 10 get a leading zero. A negative remainder would print without the
             // zero.
             var minStr = min > 9 ? min.ToString() : "0" + min;
-            var sec = (1500 - deltaTime) % 60;
+            var sec = (EnergyManager.SecondsInterval - secondsPassed) % 60;
             var secStr = sec > 9 ? sec.ToString() : "0" + sec;
 
             timer.text = minStr + ":" + secStr;

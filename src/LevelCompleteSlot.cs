@@ -122,8 +122,7 @@ namespace DeadShell
 
 		public IEnumerator HideSlot()
 		{
-			var scake = transform.DOScaleX(0, 0.15f);
-			yield return scake.WaitForCompletion();
+			yield return transform.DOScaleX(0, 0.15f).WaitForCompletion();
 		}
 	}
 }

@@ -74,7 +74,6 @@ namespace DeadShell {
             // indices after them. Replace strips every match, not only the prefix: "Credits 50"
             // gives "50", "room_3" gives "3".
             for (int j = 1; j < parsed.Length; j++) {
-                string desc = parsed[j];
                 if (Enum.IsDefined(typeof(Weapon.WpType), parsed[j])) {
                     cards.Add(new Pair<MapCardType, string>(MapCardType.weapon, parsed[j]));
                 }

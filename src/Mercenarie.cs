@@ -96,7 +96,7 @@ namespace DeadShell
           	{
              	// At level 1 this is the full level-1 value. Otherwise it is the gain over the
              	// previous level; for example, [10,15,22] at level 3 gives 7.
-             	return Level == 1 ? mercLevelAxeDamage[Level-1] : mercLevelAxeDamage[Level-1] - mercLevelAxeDamage[Level-2];
+             	return Level == MinLevel ? mercLevelAxeDamage[Level-1] : mercLevelAxeDamage[Level-1] - mercLevelAxeDamage[Level-2];
           	}
 		}
 
@@ -104,7 +104,7 @@ namespace DeadShell
 		{
 			get
           	{
-             	return Level == 1 ? mercLevelHealth[Level-1] : mercLevelHealth[Level-1] - mercLevelHealth[Level-2];
+             	return Level == MinLevel ? mercLevelHealth[Level-1] : mercLevelHealth[Level-1] - mercLevelHealth[Level-2];
           	}
 		}
 
@@ -232,8 +232,7 @@ namespace DeadShell
 
 		public void LevelUp()
 		{
-			// The cap of 4 equals MaxLevel.
-			if(Level < 4)
+			if(Level < MaxLevel)
 			{
 				Level++;
 			}

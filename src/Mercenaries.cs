@@ -80,8 +80,8 @@ namespace DeadShell {
         }
         public bool CanLevelUpMerc(Mercenarie.MercType mercType) {
             var merc = mercenaries.First(m => m.Type == mercType);
-            // The level cap is 4: LevelUp runs only from levels below 4.
-            return merc.IsUnlocked && merc.Level < 4;
+            // LevelUp runs only from levels below MaxLevel.
+            return merc.IsUnlocked && merc.Level < Mercenarie.MaxLevel;
         }
         /// <summary>
         /// повысит уровень наймита, если он не максимальный

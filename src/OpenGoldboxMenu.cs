@@ -357,7 +357,7 @@ namespace DeadShell
             {
                 Weapon.WpType type = (Weapon.WpType)Enum.Parse(typeof(Weapon.WpType), cardInfo.Id);
                 Weapon weapon = Weapons.Instance.GetAll().First(w => w.Type == type);
-                result.Init(weapon, (Mercenarie)null);
+                result.Init(weapon, null);
                 GlobalInventory.Instance.AddWeapon(weapon.Type);
                 // Weapons without endless ammo also add one full AmmoCapacity of their ammo type.
                 if (weapon.EndlessAmmo == false)

@@ -32,9 +32,9 @@ namespace DeadShell
         private void OnButtonClicked()
         {
             button.onClick.RemoveListener(OnButtonClicked);
-            // Rarity value 0 plays the gold card sound at half volume; every other rarity plays
-            // the normal card sound.
-            if (cardRarity == 0)
+            // A rare card plays the gold card sound at half volume; every other rarity plays the
+            // normal card sound.
+            if (cardRarity == Card.Rarity.Rare)
             {
                 SoundManager.Instance.GoldcardTouched();
             }

@@ -90,7 +90,7 @@ namespace DeadShell
 
         #region Unity methods
 
-        private new void Update()
+        private void Update()
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {

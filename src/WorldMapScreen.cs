@@ -272,11 +272,10 @@ namespace DeadShell
 			{
 				if (buttons[i].IsActual(PlayerProgressManager.Instance.CurrentRaidId))
 				{
-					int nextId = i;
-					buttons[nextId].MakeLocked();
-					Tweener tweener = mercIcon.transform.DOMove(buttons[nextId].transform.position, 1f, false);
+					buttons[i].MakeLocked();
+					Tweener tweener = mercIcon.transform.DOMove(buttons[i].transform.position, 1f, false);
 					yield return tweener.WaitForCompletion();
-					buttons[nextId].MakeActual();
+					buttons[i].MakeActual();
 					break;
 				}
 			}
@@ -569,7 +568,7 @@ namespace DeadShell
 				Weapon.WpType weaponType = (Weapon.WpType)Enum.Parse(typeof(Weapon.WpType), cardInfo.Value);
 				Weapon weapon = Weapons.Instance.GetAll().First((w) => w.Type == weaponType);
 
-				card.Init(weapon, (Mercenarie)null);
+				card.Init(weapon, null);
 				GlobalInventory.Instance.AddWeapon(weapon.Type);
 				if (!weapon.EndlessAmmo)
 				{

@@ -21,8 +21,7 @@ namespace DeadShell.DataUpdateScripts
             int lastNotificationId = PlayerPrefs.GetInt("NotificationManager.lastNotificationId", 1) - 1;
 
             // Cancels at most the six most recent ids, e.g. last id 10 cancels 5 through 10.
-            int startJ = lastNotificationId - 5;
-            for (int j = startJ; j <= lastNotificationId; j++)
+            for (int j = lastNotificationId - 5; j <= lastNotificationId; j++)
             {
                 if (j < 1)
                 {

@@ -56,7 +56,7 @@ namespace DeadShell.DataUpdateScripts
         {
             int totalKills = Singleton<StatManager>.Instance.TotalKills;
             int totalQuests = Singleton<StatManager>.Instance.TotalQuests;
-            int currentCredits = (int) Singleton<Credits>.Instance.Value;
+            int currentCredits = Singleton<Credits>.Instance.Value;
             // Current raid id is one past the raids done, so the subtraction gives the count
             // completed.
             int completedRaids = Singleton<PlayerProgressManager>.Instance.CurrentRaidId - 1;
