@@ -41,7 +41,7 @@ namespace DeadShell
         [SerializeField]
         private List<MercIcon> mercIcons;
 
-        private Mercenarie.MercType currentMercenarie;
+        private Mercenarie.MercType currentMercType;
 
         private IMenuManager menuManager;
 
@@ -94,14 +94,14 @@ namespace DeadShell
                 return;
             }
 
-            currentMercenarie = mercType;
+            currentMercType = mercType;
 
             // First throws if no icon or mercenary matches, so every type must have exactly one
             // icon.
             var mercIcon = mercIcons.First(m => m.MercenarieType == mercType);
-            mercActionsPanel.UpdateLabel(Singleton<Mercenaries>.Instance.GetAll().First(m => m.Type == currentMercenarie));
-            arsenalButton.Init(Singleton<GlobalInventory>.Instance.GetActualWeapon(currentMercenarie),
-                Singleton<Mercenaries>.Instance.GetAll().First(m => m.Type == currentMercenarie), menuManager);
+            mercActionsPanel.UpdateLabel(Singleton<Mercenaries>.Instance.GetAll().First(m => m.Type == currentMercType));
+            arsenalButton.Init(Singleton<GlobalInventory>.Instance.GetActualWeapon(currentMercType),
+                Singleton<Mercenaries>.Instance.GetAll().First(m => m.Type == currentMercType), menuManager);
             fade.gameObject.SetActive(true);
             mercActionsPanel.gameObject.SetActive(true);
 
@@ -132,20 +132,20 @@ namespace DeadShell
         }
 
         /// <summary>
-        /// Uses the last unlocked mercenary that was pressed. Before any press, currentMercenarie
+        /// Uses the last unlocked mercenary that was pressed. Before any press, currentMercType
         /// holds the enum's default value.
         /// </summary>
         private void OnRaidButtonClicked()
         {
             HideMercPanel();
             var raidMenu = menuManager.OpenMenu<RaidMenu>() as RaidMenu;
-            raidMenu.SetMercenarie(Singleton<Mercenaries>.Instance.GetAll().First(m => m.Type == currentMercenarie));
+            raidMenu.SetMercenarie(Singleton<Mercenaries>.Instance.GetAll().First(m => m.Type == currentMercType));
         }
 
         private void OnUpgradeClicked()
         {
             var mercMenu = menuManager.OpenMenu<MercenarieMenu>() as MercenarieMenu;
-            mercMenu.SetMerc(currentMercenarie);
+            mercMenu.SetMerc(currentMercType);
         }
 
         private void OnFadePressed()
@@ -168,7 +168,7 @@ namespace DeadShell
             if (menu is MercenarieMenu)
             {
                 mercActionsPanel.UpdateLabel(
-                    Singleton<Mercenaries>.Instance.GetAll().First(m => m.Type == currentMercenarie));
+                    Singleton<Mercenaries>.Instance.GetAll().First(m => m.Type == currentMercType));
             }
         }
 
