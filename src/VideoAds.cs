@@ -44,7 +44,7 @@ namespace DeadShell
 
             // A window that expires while this object lives is covered by the same test in
             // FreeVideoAvailable and Purchase.
-            if ((DateTime.Now - this.lastFreeVideoPurchased).TotalHours >= 24)
+            if (IsWindowExpired())
             {
                 videoPurchased = 0;
                 this.lastFreeVideoPurchased = DateTime.Now;
@@ -58,7 +58,7 @@ namespace DeadShell
         {
             // Within the window the count must be below the cap; an expired window always allows a
             // video, but only when online.
-            if (videoPurchased < maxVideoPer24hours || (DateTime.Now - lastFreeVideoPurchased).TotalHours >= 24)
+            if (videoPurchased < maxVideoPer24hours || IsWindowExpired())
             {
                 return InternetChecker.IsInternetAvailable;
             }
@@ -74,7 +74,7 @@ namespace DeadShell
             }
             
             // A window that expired while this object lived starts a fresh allowance.
-            if ((DateTime.Now - lastFreeVideoPurchased).TotalHours >= 24)
+            if (IsWindowExpired())
                 videoPurchased = 0;
             // Each purchase moves the window start to now, so the 24 hours run from the latest
             // video, not the first.
@@ -82,6 +82,11 @@ namespace DeadShell
             PlayerPrefs.SetString(lastVideoPurchasedKey, lastFreeVideoPurchased.ToBinary().ToString());
             videoPurchased++;
             PlayerPrefs.SetInt(videoPurchasedKey, videoPurchased);
+        }
+
+        private bool IsWindowExpired()
+        {
+            return (DateTime.Now - lastFreeVideoPurchased).TotalHours >= 24;
         }
     }
 }
